@@ -1,0 +1,214 @@
+using System;
+using System.Windows.Forms;
+using System.Text;
+
+public sealed class HotkeyTextBox : TextBox
+{
+	public delegate bool KeyChangeValidator(int key, string text);
+	public delegate void EnterPressedHandler();
+
+	public HotkeyTextBox()
+	{
+		KeyDown += new KeyEventHandler(HandleKeyDown);
+		KeyUp += new KeyEventHandler(HandleKeyUp);
+		GotFocus += new EventHandler(HandleGotFocus);
+		Leave += new EventHandler(HandleLeave);
+		MouseDown += new MouseEventHandler(HandleMouseDown);
+	}
+
+	private event KeyChangeValidator OnCheckText = null;
+	private event EnterPressedHandler OnHotKeyEnter = null;
+
+	public void AddValidator(KeyChangeValidator _CheckText)
+	{
+		OnCheckText += _CheckText;
+	}
+
+	public void RemoveValidator(KeyChangeValidator _CheckText)
+	{
+		OnCheckText -= _CheckText;
+	}
+
+	public void AddEnterHandler(EnterPressedHandler _HotKeyEnter)
+	{
+		OnHotKeyEnter += _HotKeyEnter;
+	}
+
+	public void RemoveEnterHandler(EnterPressedHandler _HotKeyEnter)
+	{
+		OnHotKeyEnter -= _HotKeyEnter;
+	}
+
+	private int MyCurrent;
+	private int MyLast;
+
+	public int GetHotkeyCode()
+	{
+		return MyLast;
+	}
+
+	public void SetHotkeyCode(int value)
+	{
+		MyCurrent = MyLast = value;
+	}
+
+	private string MyLastText;
+
+	public string GetSavedText()
+	{
+		return MyLastText;
+	}
+
+	public void SetText(string value)
+	{
+		MyLastText = value;
+		Text = value;
+	}
+
+	public void SetHotkey(string text, bool invokeCta)
+	{
+		MyCurrent = 0;
+		MyLast = 0;
+		MyLastText = Text = text;
+		if(invokeCta && this.OnCheckText != null)
+			this.OnCheckText(MyCurrent, Text);
+	}
+
+	public void RestoreSavedText()
+	{
+		MyCurrent = MyLast;
+		Text = MyLastText;
+		SelectionStart = Text.Length;
+	}
+
+	private StringBuilder _result = new StringBuilder(2);
+	private byte[] _keyState = new byte[256];
+
+	public bool HasValidText()
+	{
+		if (TextLength != 0 && Text[TextLength-1] != ' ')
+		{
+			return true;
+		}
+
+		return false;
+	}
+
+	private bool IsLWinPressed = false;
+
+	private void HandleKeyDown(object sender, KeyEventArgs e)
+	{
+		string
+			keyString = string.Empty;
+
+		if ((e.KeyCode == Keys.LWin) || (e.KeyCode == Keys.RWin))
+		{
+			IsLWinPressed = true;
+			e.SuppressKeyPress = true;
+		}
+
+		if ((e.Modifiers.ToString() == @"None") && !IsLWinPressed)
+		{
+			if(!e.Alt)
+				e.SuppressKeyPress = true;
+		}
+		else
+		{
+			// Convert e.KeyCode, which is in Virtual Key, to corresponding ASCII code
+			if (e.Control)
+				keyString += @"Ctrl + ";
+
+			if (e.Alt)
+				keyString += @"Alt + ";
+
+			if (e.Shift)
+				keyString += @"Shift + ";
+
+			if (IsLWinPressed)
+				keyString += @"Win + ";
+
+			if (e.KeyCode == Keys.ControlKey || e.KeyCode == Keys.ShiftKey || e.KeyCode == Keys.Menu || e.KeyCode == Keys.LWin || e.KeyCode == Keys.RWin)
+			{
+				;
+			}
+			else
+			{
+				string
+					katakey;
+
+				katakey = e.KeyCode.ToString();
+				if(( (katakey.Length == 2 && katakey[0] == 'D') || (katakey.Length > 3 && katakey.Substring(0, 3) == @"Oem") )
+					&& NativeMethods.yi(((uint) e.KeyCode), 0, _keyState, _result, 0) != -1)
+					keyString += char.ToUpper(_result[0]);
+				else
+					keyString += e.KeyCode.ToString();
+			}
+		}
+
+		Text = keyString;
+		MyCurrent = ((Convert.ToUInt16(e.Shift)
+			+ Convert.ToUInt16(e.Control) * 2
+			+ Convert.ToUInt16(e.Alt) * 4
+			+ Convert.ToUInt16(IsLWinPressed) * 8) << 16)
+			+ Convert.ToUInt16(e.KeyCode);
+
+		if(MyCurrent == 0x0d || MyCurrent == 0x1B)	// RET / ESC
+		{
+			if(OnHotKeyEnter != null)
+			{
+				OnHotKeyEnter();
+				e.Handled = true;
+				return;
+			}
+		}
+
+		SelectionStart = Text.Length;
+
+		if (e.Control || e.Shift || IsLWinPressed)
+			e.SuppressKeyPress = true;
+	}
+
+	private void HandleKeyUp(object sender, KeyEventArgs e)
+	{
+		if (e.KeyCode == Keys.LWin || e.KeyCode == Keys.RWin)
+			IsLWinPressed = false;
+
+		if (HasValidText() == true)
+		{
+			if(MyCurrent != MyLast || MyLastText != Text)
+			{
+				if (this.OnCheckText != null)
+				{
+					if (OnCheckText(MyCurrent, Text))
+					{
+						MyLast = MyCurrent;
+						MyLastText = Text;
+					}
+					else
+						RestoreSavedText();
+				}
+			}
+
+			e.SuppressKeyPress = true;
+			e.Handled = true;
+		}
+		else
+			RestoreSavedText();
+	}
+
+	private void HandleGotFocus(object sender, EventArgs e)
+	{
+		SelectionStart = Text.Length;
+	}
+
+	private void HandleLeave(object sender, EventArgs e)
+	{
+		if (HasValidText() == false)
+			RestoreSavedText();
+	}
+
+	private void HandleMouseDown(object sender, MouseEventArgs e)
+	{
+		SelectionStart = Text.Length;
+	}
+}

@@ -1,0 +1,89 @@
+using System.Resources;
+using System.Windows.Forms;
+
+public sealed class TextLocalizer
+{
+	private ResourceManager MyResourceManager;
+	private string ResourceSuffix;
+
+	private int MyIndex;
+	private string[] prefix = new string[] { @"En_US", @"Zh_CN", @"Zh_HK" };
+
+	public TextLocalizer(string Resource_Name)
+	{
+		MyResourceManager = new ResourceManager(Resource_Name, System.Reflection.Assembly.GetExecutingAssembly());
+		SetLanguage(0);
+	}
+
+	public void TranslateControls(Control.ControlCollection myControls)
+	{
+		string ConvertText;
+
+		foreach(Control ControlItem in myControls)
+		{
+			if(ControlItem.Text.Length > 0)
+			{
+				ConvertText = MyResourceManager.GetString(ControlItem.Name + ResourceSuffix);
+
+				if(ConvertText != null)
+					ControlItem.Text = ConvertText;
+			}
+
+			if(ControlItem.Controls.Count > 0)
+				TranslateControls(ControlItem.Controls);
+		}
+	}
+
+	public void TranslateToolStripItems(ToolStripItemCollection myControls)
+	{
+		string ConvertText;
+		ToolStripMenuItem _item;
+
+		foreach(ToolStripItem ControlItem in myControls)
+		{
+			if(ControlItem.Text.Length > 0)
+			{
+				ConvertText = MyResourceManager.GetString(ControlItem.Name + ResourceSuffix);
+
+				if(ConvertText != null)
+					ControlItem.Text = ConvertText;
+
+				_item = (ToolStripMenuItem) ControlItem;
+				if(_item.DropDownItems.Count > 0)
+					TranslateToolStripItems(_item.DropDownItems);
+			}
+		}
+	}
+
+	public string GetText(string key, bool isMenuCaption)
+	{
+		string output = MyResourceManager.GetString(key + ResourceSuffix);
+
+		if(output == null)
+			output = string.Empty;
+
+		if(isMenuCaption)
+		{
+			output = output.Replace(@"      ", @"\t");
+			output = output.Replace(@"      ", @"\n");
+		}
+
+		return output;
+	}
+
+	public int GetLanguageIndex()
+	{
+		return MyIndex;
+	}
+
+	public void SetLanguage(int index)
+	{
+		MyIndex = index;
+		ResourceSuffix = @"_" + MyIndex.ToString();
+	}
+
+	public string GetLanguageName()
+	{
+		return prefix[MyIndex];
+	}
+}
