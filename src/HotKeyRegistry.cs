@@ -121,18 +121,18 @@ public sealed class HotKeyRegistry
 	{
 		tmpMod = 0;
 
-		// The modifier bits sit above the 16-bit key code: 0x80000 Shift, 0x40000 Control, 0x20000
-		// Alt, 0x10000 Win.
-		if ((flags & 0x80000) == 0x80000) // Shift
+		// The modifier bits sit above the 16-bit key code as HotkeyTextBox packs them: 0x10000
+		// Shift, 0x20000 Control, 0x40000 Alt, 0x80000 Win.
+		if ((flags & 0x10000) == 0x10000) // Shift
 			tmpMod = tmpMod | (uint)NativeMethods.ModShift;
 
-		if ((flags & 0x40000) == 0x40000) // Control
+		if ((flags & 0x20000) == 0x20000) // Control
 			tmpMod = tmpMod | (uint)NativeMethods.ModControl;
 
-		if ((flags & 0x20000) == 0x20000) // Alt
+		if ((flags & 0x40000) == 0x40000) // Alt
 			tmpMod = tmpMod | (uint)NativeMethods.ModAlt;
 
-		if ((flags & 0x10000) == 0x10000) // Win
+		if ((flags & 0x80000) == 0x80000) // Win
 			tmpMod = tmpMod | (uint)NativeMethods.ModWin;
 
 		key = (uint)(flags & 0xFFFF);

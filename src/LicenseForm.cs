@@ -98,6 +98,7 @@ public sealed partial class LicenseForm : Form
         Live = 0,
         LiveTest = 1,
         LocalTest = 2,
+        AlphaRelease = 3,
     }
 
     public enum LicenseStatus
@@ -477,7 +478,7 @@ public sealed partial class LicenseForm : Form
         // The activation code is appended only when both the license key and the activation code
         // exist.
         if (activationManager.GetLicenseKey() != null && activationManager.GetActivationCode() != null)
-            displayText += "/" + activationManager.GetActivationCode().ToString(true);
+            displayText += "/" + activationManager.GetActivationCode().GetCodeText(true);
 
         Clipboard.SetText(displayText);
 
@@ -904,7 +905,7 @@ public sealed partial class LicenseForm : Form
         this.btnDeactivate.Text = langManager.GetText(this.btnDeactivate.Name, false);
 
         // A registered key makes any trial data obsolete.
-        if (activationManager.GetLicenseKey() != null && activationManager.GetLicenseKey().IsRegistered())
+        if (activationManager.GetLicenseKey() != null && activationManager.GetLicenseKey().IsValid())
         {
             licenseManager.CleanTrial(false);
         }
@@ -920,7 +921,7 @@ public sealed partial class LicenseForm : Form
             {
                 // The localized text supplies a placeholder that is filled with the last
                 // reactivation date.
-                MessageBox.Show(string.Format(langManager.GetText("Remove License Record failed: ", true) + langManager.GetText(status.ToString(), false), activationManager.GetActivationCode().GetLastReactivationDate()), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show(string.Format(langManager.GetText("Remove License Record failed: ", true) + langManager.GetText(status.ToString(), false), activationManager.GetActivationCode().GetNote()), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
             else
             {

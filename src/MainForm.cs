@@ -1946,11 +1946,11 @@ public sealed class MainForm : Form {
 
         if (snapper.Action == WindowSnapper.SnapAction.AddWindow) {
             NativeMethods.WindowPlacement placement = default(NativeMethods.WindowPlacement);
-            placement.length = Marshal.SizeOf(placement);
+            placement.Length = Marshal.SizeOf(placement);
             NativeMethods.GetWindowPlacement(NativeMethods.GetForegroundWindow(), ref placement);
             // Only a window in the normal show state (showCmd 1) is captured, so minimized or
             // maximized windows are ignored.
-            if (placement.showCmd != 1) return;
+            if (placement.ShowCmd != 1) return;
 
             WindowSnapper captured = new WindowSnapper();
             // A captured entry starts with all four dimensions active, so it reproduces the whole
@@ -1966,9 +1966,9 @@ public sealed class MainForm : Form {
         }
         if (snapper.Action == WindowSnapper.SnapAction.PickWindow) {
             NativeMethods.WindowPlacement placement = default(NativeMethods.WindowPlacement);
-            placement.length = Marshal.SizeOf(placement);
+            placement.Length = Marshal.SizeOf(placement);
             NativeMethods.GetWindowPlacement(NativeMethods.GetForegroundWindow(), ref placement);
-            if (placement.showCmd != 1) return;
+            if (placement.ShowCmd != 1) return;
 
             windowPicker.SetTargetWindow(NativeMethods.GetForegroundWindow());
             windowPicker.Show();
@@ -2093,7 +2093,7 @@ public sealed class MainForm : Form {
     private void ReadWindowGeometry(ref WindowSnapper snapper, IntPtr window)
     {
         NativeMethods.WindowPlacement placement = default(NativeMethods.WindowPlacement);
-        placement.length = Marshal.SizeOf(placement);
+        placement.Length = Marshal.SizeOf(placement);
         NativeMethods.GetWindowPlacement(window, ref placement);
 
         // Percentages are relative to the working area of the monitor that holds the window, not
@@ -2104,13 +2104,13 @@ public sealed class MainForm : Form {
         int screenLeft = workingArea.Left;
         int screenTop = workingArea.Top;
         // The placement rectangle holds right/bottom in its Width/Height
-        int windowWidth = placement.normalPosition.Width - placement.normalPosition.Left;
-        int windowHeight = placement.normalPosition.Height - placement.normalPosition.Top;
+        int windowWidth = placement.NormalPosition.Width - placement.NormalPosition.Left;
+        int windowHeight = placement.NormalPosition.Height - placement.NormalPosition.Top;
 
         // Example: left 100 and width 800 on a 1920-wide working area starting at 0. A centre
         // anchor gives XOffset 500 and XPercent 26.04; a right anchor gives 900 and 46.875.
-        snapper.XOffset = placement.normalPosition.Left;
-        snapper.YOffset = placement.normalPosition.Top;
+        snapper.XOffset = placement.NormalPosition.Left;
+        snapper.YOffset = placement.NormalPosition.Top;
         if (snapper.XAnchor == WindowSnapper.Anchor.Top || snapper.XAnchor == WindowSnapper.Anchor.Bottom) {
             // Integer division, so an odd width rounds the centre down by half a pixel.
             snapper.XOffset += windowWidth / 2;
@@ -2122,8 +2122,8 @@ public sealed class MainForm : Form {
         } else if (snapper.YAnchor == WindowSnapper.Anchor.Bottom) {
             snapper.YOffset += windowHeight;
         }
-        snapper.MaxWidth = placement.normalPosition.Width - placement.normalPosition.Left;
-        snapper.MaxHeight = placement.normalPosition.Height - placement.normalPosition.Top;
+        snapper.MaxWidth = placement.NormalPosition.Width - placement.NormalPosition.Left;
+        snapper.MaxHeight = placement.NormalPosition.Height - placement.NormalPosition.Top;
         snapper.XPercent = (decimal)(snapper.XOffset - screenLeft) / (decimal)screenWidth * 100m;
         snapper.YPercent = (decimal)(snapper.YOffset - screenTop) / (decimal)screenHeight * 100m;
         // A zero-sized working area would make these divisions throw.

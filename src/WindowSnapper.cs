@@ -110,8 +110,9 @@ public sealed partial class WindowSnapper
 		// All of these are 1 then +1 so that the size is not incorrect.
 		int offsetLocX = info.NormalPosition.Left + inverseOffsetX;
 		int offsetLocY = info.NormalPosition.Top + inverseOffsetY;
-		// offsetRight is an inclusive edge: Left 100 and Right 600 with a zero offset give 499,
-		// and the +1 below restores a width of 500.
+		// offsetRight is an inclusive edge: NormalPosition's Width holds the right edge, so left 100
+		// and right 600 give Right 700 and, with a zero offset, 599; the +1 below restores a width
+		// of 500.
 		int offsetRight = info.NormalPosition.Right - info.NormalPosition.Left - 1 + inverseOffsetX;
 		int offsetBottom = info.NormalPosition.Bottom - info.NormalPosition.Top - 1 + inverseOffsetY;
 		int offsetWidth = offsetRight - offsetLocX + 1;
