@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+/// <summary>
+/// Export and import of the list, through MainForm's own methods. MainForm_Shown, which would join
+/// the hotkeys and the localizer, stops at the file check, so the test joins them as it does.
+/// </summary>
+public class ListTests
+{
+    static object Call(MainForm form, string method, params object[] arguments)
+    {
+        return typeof(MainForm).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, arguments);
+    }
+
+    [Fact]
+    public void ExportedListIsImportedBack()
+    {
+        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".ini");
+        using (MainForm form = new MainForm(false))
+        {
+            MainForm.localizer = new ControlTextLocalizer("UpdateReminder");
+            AppSettings.language = 1;
+            typeof(MainForm).GetField("hotKeys", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, new HotKeyRegistry(form.Handle));
+            DataGridView grid = (DataGridView)typeof(MainForm).GetField("dataGridView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+
+            WindowSnapper custom = new WindowSnapper();
+            custom.ModeLabels = new[] { "Left third", "左三分之一", "左三分之一" };
+            custom.Spacing = 0x20000 | 0x10000 | (int)Keys.F9;
+            custom.Title = "Ctrl + Shift + F9";
+            custom.UseX = custom.UseWidth = true;
+            custom.XAnchor = WindowSnapper.Anchor.Right;
+            custom.XOffsetMode = WindowSnapper.OffsetMode.Percent;
+            custom.XPercent = 33.33m;
+            custom.MaxWidth = 640;
+            WindowSnapper maximize = new WindowSnapper();
+            maximize.Action = WindowSnapper.SnapAction.Maximize;
+            maximize.Enabled = true;
+            Call(form, "InsertRow", custom, 0);
+            Call(form, "InsertRow", maximize, 1);
+
+            Call(form, "ExportToFile", path);
+            Assert.Equal(1, Call(form, "ImportFromFile", path, true, 1u, uint.MaxValue, 0));
+            File.Delete(path);
+
+            Assert.Equal(2, grid.Rows.Count);
+            WindowSnapper imported = (WindowSnapper)grid.Rows[0].Tag;
+            Assert.NotSame(custom, imported);
+            Assert.Equal(custom.ModeLabels, imported.ModeLabels);
+            Assert.Equal("左三分之一", grid.Rows[0].Cells[0].Value);
+            Assert.Equal(custom.Spacing, imported.Spacing);
+            Assert.Equal(custom.Title, imported.Title);
+            Assert.True(imported.UseX && imported.UseWidth && !imported.UseY);
+            Assert.Equal(WindowSnapper.Anchor.Right, imported.XAnchor);
+            Assert.Equal(WindowSnapper.OffsetMode.Percent, imported.XOffsetMode);
+            Assert.Equal(33.33m, imported.XPercent);
+            Assert.Equal(640, imported.MaxWidth);
+            WindowSnapper builtIn = (WindowSnapper)grid.Rows[1].Tag;
+            Assert.Equal(WindowSnapper.SnapAction.Maximize, builtIn.Action);
+            Assert.True(builtIn.Enabled);
+        }
+    }
+}
