@@ -139,13 +139,6 @@ public sealed class WindowPickerForm : Form
         }
     }
 
-    protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
-    {
-        if (keyData == Keys.Escape)
-            this.Hide();
-        return base.ProcessCmdKey(ref msg, keyData);
-    }
-
     private sealed class Entry
     {
         public WindowSnapper Snapper;
