@@ -167,7 +167,7 @@ public sealed class UpdateReminderForm : Form
 
     private void ShowStatus()
     {
-        string text = string.Format(langManager.GetText("Running", false), currentVersion) + "\r\n";
+        string text = string.Format(langManager.GetText("Running", false), productName, currentVersion) + "\r\n";
 
         if (checking)
             text += langManager.GetText("Checking", false);
