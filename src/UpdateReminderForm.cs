@@ -19,7 +19,6 @@ public sealed class UpdateReminderForm : Form
     private string updateUri;
     private Form ownerForm;
     private LicenseForm.LicenseMode mode;
-    private bool autoCheck = true;
     private bool checking;
     private bool checkFailed;
     private TextLocalizer langManager;
@@ -117,11 +116,10 @@ public sealed class UpdateReminderForm : Form
     }
 
     /// <summary>
-    /// false: the user asked for the check, which runs now.
+    /// false: the user asked for the check, which runs now; the window shows its result.
     /// </summary>
     public void SetAutoCheck(bool automatic)
     {
-        autoCheck = automatic;
         StartCheck();
     }
 

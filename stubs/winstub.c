@@ -317,9 +317,7 @@ BOOL SetWindowPos(HWND hWnd, HWND after, int x, int y, int cx, int cy, UINT flag
 				s->topmost = 1;
 			else if (after == -2)
 				s->topmost = 0;
-			if (after == 1)
-				XLowerWindow(d, w);
-			else if (after != -2)
+			if (after != -2)
 				XRaiseWindow(d, w);
 		}
 		if (flags & 0x0040) {                             /* SWP_SHOWWINDOW */
@@ -343,13 +341,7 @@ BOOL ShowWindow(HWND hWnd, int cmd)
 
 	if (s) {
 		geometry(w, &r, &was_visible);
-		if (cmd == 0)
-			XUnmapWindow(d, w);
-		else if (cmd == 2 || cmd == 6 || cmd == 7)
-			minimize(w, s);
-		else if (cmd == 3)
-			maximize(w, s);
-		else if (cmd == 9)
+		if (cmd == 9)                                         /* SW_RESTORE */
 			restore(w, s);
 		else
 			XMapWindow(d, w);
