@@ -1,35 +1,20 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
 public class DesktopTests
 {
-    /// <summary>
-    /// Hands WM_HOTKEY to the registry, as MainForm's WndProc does.
-    /// </summary>
-    class HotkeyWindow : Form
-    {
-        public HotKeyRegistry Registry;
-
-        protected override void WndProc(ref Message m)
-        {
-            base.WndProc(ref m);
-            if (m.Msg == NativeMethods.WM_HOTKEY)
-                Registry.Dispatch(m.WParam.ToInt32());
-        }
-    }
-
     [Fact]
     public void HotKeyRegistryDispatchesRegisteredCombinations()
     {
-        using (HotkeyWindow form = new HotkeyWindow())
+        // MainForm's own WndProc hands WM_HOTKEY to the registry that MainForm_Shown binds to its handle.
+        using (MainForm form = new MainForm(false))
         {
-            form.Show();
-            Desktop.Pump(200);
             HotKeyRegistry registry = new HotKeyRegistry(form.Handle);
-            form.Registry = registry;
+            typeof(MainForm).GetField("hotKeys", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, registry);
             object received = null;
             registry.AddHandler(data => received = data);
             registry.SetEnabled(true);

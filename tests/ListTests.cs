@@ -21,7 +21,7 @@ public class ListTests
         string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".ini");
         using (MainForm form = new MainForm(false))
         {
-            MainForm.localizer = new ControlTextLocalizer("UpdateReminder");
+            MainForm.localizer = new ControlTextLocalizer(StringTable.GetString(422720102));
             AppSettings.language = 1;
             typeof(MainForm).GetField("hotKeys", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, new HotKeyRegistry(form.Handle));
             DataGridView grid = (DataGridView)typeof(MainForm).GetField("dataGridView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
