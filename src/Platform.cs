@@ -10,10 +10,10 @@ public static class Platform
 	private const int MIXER_GETLINEINFOF_COMPONENTTYPE = 3;
 	private const int MIXER_GETLINECONTROLSF_ONEBYTYPE = 2;
 	private const int MIXERCONTROL_CONTROLTYPE_MUTE = 0x20010002;
-	private const int MIXERCONTROL_SIZE = 228;
+	private const int MIXERCONTROL_SIZE = 148;
 	private const int VolumeStep = 2;
 
-	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi, Pack = 1)]
 	private struct MIXERLINE
 	{
 		public int cbStruct, dwDestination, dwSource, dwLineID, fdwLine;
@@ -27,14 +27,14 @@ public static class Platform
 		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)] public string szPname;
 	}
 
-	[StructLayout(LayoutKind.Sequential)]
+	[StructLayout(LayoutKind.Sequential, Pack = 1)]
 	private struct MIXERLINECONTROLS
 	{
 		public int cbStruct, dwLineID, dwControlType, cControls, cbmxctrl;
 		public IntPtr pamxctrl;
 	}
 
-	[StructLayout(LayoutKind.Sequential)]
+	[StructLayout(LayoutKind.Sequential, Pack = 1)]
 	private struct MIXERCONTROLDETAILS
 	{
 		public int cbStruct, dwControlID, cChannels;

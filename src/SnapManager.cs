@@ -63,8 +63,8 @@ public sealed class SnapManager
 	/// <summary>
 	/// The nearest edge beyond the given one in the axis' direction whose span overlaps the edge's
 	/// span. Moves pass includeSameSide, to line up with edges of the same side too, and
-	/// strictlyBeyond, to leave an edge they already touch; fills stop at the facing edges they
-	/// touch.
+	/// strictlyBeyond, to leave an edge they already touch: one at the same position, or a facing
+	/// edge one pixel beyond (edges are inclusive pixels). Fills stop at the facing edges they touch.
 	/// </summary>
 	private SnapCandidate FindSnap(SnapAxis axis, SnapCandidate edge, bool includeSameSide, bool strictlyBeyond, bool vertical)
 	{
@@ -82,7 +82,8 @@ public sealed class SnapManager
 				continue;
 
 			int distance = axis == SnapAxis.Forward ? candidate.GetPosition() - position : position - candidate.GetPosition();
-			if (distance < 0 || (strictlyBeyond && distance == 0))
+			bool facing = candidate.Side != edge.Side && (edge.Side == SnapCandidate.SnapSide.Right || edge.Side == SnapCandidate.SnapSide.Bottom) == (axis == SnapAxis.Forward);
+			if (distance < 0 || (strictlyBeyond && (distance == 0 || (distance == 1 && facing))))
 				continue;
 
 			if (best == null || distance < best.Distance)

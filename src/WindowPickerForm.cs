@@ -39,8 +39,6 @@ public sealed class WindowPickerForm : Form
         this.lbxEntries.Name = "lbxEntries";
         this.lbxEntries.Size = new Size(240, 480);
         this.lbxEntries.TabIndex = 0;
-        this.lbxEntries.DoubleClick += new EventHandler(this.lbxEntries_DoubleClick);
-        this.lbxEntries.KeyDown += new KeyEventHandler(this.lbxEntries_KeyDown);
         // 
         // btnSelect
         // 
@@ -99,7 +97,7 @@ public sealed class WindowPickerForm : Form
         lbxEntries.Focus();
     }
 
-    private void SelectEntry()
+    private void btnSelect_Click(object sender, EventArgs e)
     {
         Entry entry = lbxEntries.SelectedItem as Entry;
         if (entry == null)
@@ -108,25 +106,6 @@ public sealed class WindowPickerForm : Form
         this.Hide();
         if (selectionDel != null)
             selectionDel(entry.Snapper, targetWindow);
-    }
-
-    private void lbxEntries_DoubleClick(object sender, EventArgs e)
-    {
-        SelectEntry();
-    }
-
-    private void lbxEntries_KeyDown(object sender, KeyEventArgs e)
-    {
-        if (e.KeyCode == Keys.Enter)
-        {
-            e.Handled = true;
-            SelectEntry();
-        }
-    }
-
-    private void btnSelect_Click(object sender, EventArgs e)
-    {
-        SelectEntry();
     }
 
     private void WindowPickerForm_FormClosing(object sender, FormClosingEventArgs e)

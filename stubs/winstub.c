@@ -474,18 +474,25 @@ UINT mixerClose(intptr_t mixer)
 	return 0;
 }
 
+/* The structures as mmsystem.h declares them, byte-packed; a cbStruct of another size is refused,
+ * as winmm refuses it (MMSYSERR_INVALPARAM). */
+
 /* MIXERLINEA: the one line, the speakers, with its id at dwLineID. */
 UINT mixerGetLineInfoA(intptr_t mixer, uint32_t *line, UINT flags)
 {
+	if (line[0] != 20 + sizeof(void *) + 144)
+		return 11;
 	line[3] = 0xFFFF0000;
 	return 0;
 }
 
 /* MIXERLINECONTROLSA: the one control, the mute switch, written to pamxctrl's dwControlID. */
-struct line_controls { uint32_t cbStruct, dwLineID, dwControlType, cControls, cbmxctrl; uint32_t *pamxctrl; };
+struct __attribute__((packed)) line_controls { uint32_t cbStruct, dwLineID, dwControlType, cControls, cbmxctrl; uint32_t *pamxctrl; };
 
 UINT mixerGetLineControlsA(intptr_t mixer, struct line_controls *controls, UINT flags)
 {
+	if (controls->cbStruct != sizeof(*controls) || controls->cbmxctrl != 148)   /* MIXERCONTROLA */
+		return 11;
 	if (controls->dwControlType != 0x20010002)
 		return 1024;                                          /* MIXERR_INVALCONTROL */
 	controls->pamxctrl[1] = 1;
@@ -493,10 +500,12 @@ UINT mixerGetLineControlsA(intptr_t mixer, struct line_controls *controls, UINT 
 	return 0;
 }
 
-struct control_details { uint32_t cbStruct, dwControlID, cChannels; void *cMultipleItems; uint32_t cbDetails; int32_t *paDetails; };
+struct __attribute__((packed)) control_details { uint32_t cbStruct, dwControlID, cChannels; void *cMultipleItems; uint32_t cbDetails; int32_t *paDetails; };
 
 UINT mixerGetControlDetailsA(intptr_t mixer, struct control_details *details, UINT flags)
 {
+	if (details->cbStruct != sizeof(*details))
+		return 11;
 	if (details->dwControlID != 1)
 		return 1024;
 	details->paDetails[0] = muted;

@@ -24,10 +24,9 @@ public class SnapTests
     {
         Form form = Desktop.ShowWindow(bounds);
         NativeMethods.SetForegroundWindow(form.Handle);
-        // As MainForm_Shown joins them; MainForm's own resource has a hidden name, so the tips read
-        // one that this build holds.
+        // As MainForm_Shown joins them.
         WindowSnapper.OwnerControl = form;
-        MainForm.localizer = new ControlTextLocalizer("UpdateReminder");
+        MainForm.localizer = new ControlTextLocalizer(StringTable.GetString(422720102));
         return form;
     }
 
@@ -146,6 +145,12 @@ public class SnapTests
 
             Snap(Entry(WindowSnapper.SnapAction.SnapMoveRight));
             // The right edge touches the neighbour's left edge.
+            Assert.Equal(new Rectangle(rightBounds.Left - start.Width, start.Top, start.Width, start.Height), Desktop.Bounds(form.Handle));
+            // Pressed again, it leaves the edge it touches and lines the right edges up.
+            Snap(Entry(WindowSnapper.SnapAction.SnapMoveRight));
+            Assert.Equal(new Rectangle(rightBounds.Right - start.Width, start.Top, start.Width, start.Height), Desktop.Bounds(form.Handle));
+            // Back to the left, touching the neighbour again, for the fill.
+            Snap(Entry(WindowSnapper.SnapAction.SnapMoveLeft));
             Assert.Equal(new Rectangle(rightBounds.Left - start.Width, start.Top, start.Width, start.Height), Desktop.Bounds(form.Handle));
 
             Snap(Entry(WindowSnapper.SnapAction.SnapFillWidth));
