@@ -4,10 +4,12 @@
  * One shared object, installed as libuser32.so, libkernel32.so, libwinmm.so and libHelper.so,
  * so the mute flag that SendMessage toggles is the one that winmm's mixer reads.
  *
- * Windows are the X server's top-level windows. Power, lock and helper calls only report on
- * stderr what was asked.
+ * Windows are the X server's top-level windows; always on top is _NET_WM_STATE_ABOVE in a window's
+ * _NET_WM_STATE, which the listening thread applies itself as a window manager would. Power, lock
+ * and helper calls only report on stderr what was asked.
  */
 #include <X11/Xlib.h>
+#include <X11/Xatom.h>
 #include <X11/Xutil.h>
 #include <X11/keysym.h>
 #include <pthread.h>
@@ -37,6 +39,10 @@ static pthread_once_t once = PTHREAD_ONCE_INIT;
 static Display *dpy;
 static int x_error;
 static XErrorHandler previous_handler;
+static Atom net_wm_state, net_wm_state_above, wm_state;
+static pthread_t listener;
+
+static void *listen_events(void *unused);
 
 static int on_error(Display *d, XErrorEvent *e)
 {
@@ -55,6 +61,13 @@ static void init(void)
 	pthread_mutex_init(&lock, &attr);
 	dpy = XOpenDisplay(NULL);
 	previous_handler = XSetErrorHandler(on_error);
+	if (!dpy)
+		return;
+	net_wm_state = XInternAtom(dpy, "_NET_WM_STATE", False);
+	net_wm_state_above = XInternAtom(dpy, "_NET_WM_STATE_ABOVE", False);
+	wm_state = XInternAtom(dpy, "WM_STATE", False);
+	XSelectInput(dpy, DefaultRootWindow(dpy), SubstructureNotifyMask);
+	pthread_create(&listener, NULL, listen_events, NULL);
 }
 
 static Display *enter(void)
@@ -105,11 +118,134 @@ static BOOL geometry(Window w, RECT *r, int *viewable)
 	return 1;
 }
 
+/* ---------------------------------------------------------------- always on top */
+
+/* The atoms of w's property, or NULL; *n is their count. */
+static Atom *atoms_of(Window w, Atom property, Atom type_wanted, unsigned long *n)
+{
+	Atom type;
+	int format;
+	unsigned long after;
+	unsigned char *data = NULL;
+
+	*n = 0;
+	x_error = 0;
+	if (XGetWindowProperty(dpy, w, property, 0, 64, False, type_wanted, &type, &format, n, &after,
+		&data) != Success || x_error)
+		return NULL;
+	return (Atom *) data;
+}
+
+static int has_above(Window w)
+{
+	unsigned long n, i;
+	Atom *atoms = atoms_of(w, net_wm_state, XA_ATOM, &n);
+	int found = 0;
+
+	for (i = 0; i < n; i++)
+		found |= atoms[i] == net_wm_state_above;
+	if (atoms)
+		XFree(atoms);
+	return found;
+}
+
+/* The window at or below w that a window manager manages (it has WM_STATE), or 0. */
+static Window managed(Window w)
+{
+	Window root, parent, *children = NULL, found = 0;
+	unsigned int n = 0, i;
+	unsigned long count;
+	Atom *atoms = atoms_of(w, wm_state, AnyPropertyType, &count);
+
+	if (atoms) {
+		XFree(atoms);
+		return w;
+	}
+	if (XQueryTree(dpy, w, &root, &parent, &children, &n) && !x_error)
+		for (i = 0; i < n && !found; i++)
+			found = managed(children[i]);
+	if (children)
+		XFree(children);
+	return found;
+}
+
+/* The window that carries the state of top-level window w: the client in a window manager's frame,
+ * else w itself. */
+static Window client_of(Window w)
+{
+	Window client = managed(w);
+
+	return client ? client : w;
+}
+
+/* Whether _NET_WM_STATE_ABOVE is on w, on one of its ancestors below the root, or on the client of
+ * the top-level window that holds it. */
+static int above(Window w)
+{
+	Window top = toplevel(w), root, parent, *children;
+	unsigned int n;
+
+	for (; w; w = parent) {
+		if (has_above(w))
+			return 1;
+		if (w == top || !XQueryTree(dpy, w, &root, &parent, &children, &n) || x_error)
+			break;
+		if (children)
+			XFree(children);
+	}
+	return top && has_above(client_of(top));
+}
+
+/* Asks for the state as Form.TopMost does: a _NET_WM_STATE message to the root window. */
+static void request_above(Window w, int add)
+{
+	XEvent e;
+
+	memset(&e, 0, sizeof(e));
+	e.xclient.type = ClientMessage;
+	e.xclient.window = w;
+	e.xclient.message_type = net_wm_state;
+	e.xclient.format = 32;
+	e.xclient.data.l[0] = add;                                /* _NET_WM_STATE_ADD or _REMOVE */
+	e.xclient.data.l[1] = net_wm_state_above;
+	XSendEvent(dpy, DefaultRootWindow(dpy), False,
+		SubstructureRedirectMask | SubstructureNotifyMask, &e);
+}
+
+/* Applies such a message as a window manager would; where one runs, it does the same. */
+static void apply_above(XClientMessageEvent *m)
+{
+	unsigned long n, i, count = 0;
+	Atom *atoms, *list;
+	int had;
+
+	if (m->message_type != net_wm_state || (m->data.l[0] != 0 && m->data.l[0] != 1)
+		|| (m->data.l[1] != (long) net_wm_state_above && m->data.l[2] != (long) net_wm_state_above))
+		return;
+	atoms = atoms_of(m->window, net_wm_state, XA_ATOM, &n);
+	had = 0;
+	list = calloc(n + 1, sizeof(Atom));
+	for (i = 0; i < n; i++) {
+		if (atoms[i] == net_wm_state_above)
+			had = 1;
+		else
+			list[count++] = atoms[i];
+	}
+	if (m->data.l[0])
+		list[count++] = net_wm_state_above;
+	if (had != m->data.l[0] && !x_error)
+		XChangeProperty(dpy, m->window, net_wm_state, XA_ATOM, 32, PropModeReplace,
+			(unsigned char *) list, count);
+	if (atoms)
+		XFree(atoms);
+	free(list);
+}
+
 /* ---------------------------------------------------------------- window states */
 
 enum { SHOW_NORMAL = 1, SHOW_MINIMIZED = 2, SHOW_MAXIMIZED = 3 };
 
-struct state { Window w; int show, was_maximized, topmost; RECT normal; };
+struct state { Window w; int show, was_maximized; RECT normal; };
 static struct state states[512];
 static int state_count;
 
@@ -273,14 +409,13 @@ BOOL GetWindowInfo(HWND hWnd, WINDOWINFO *info)
 {
 	Display *d = enter();
 	Window w = d ? toplevel((Window) hWnd) : 0;
-	struct state *s = w ? state_of(w) : NULL;
 	int viewable = 0;
-	BOOL ok = s && geometry(w, &info->rcWindow, &viewable);
+	BOOL ok = w && geometry(w, &info->rcWindow, &viewable);
 
 	if (ok) {
 		info->rcClient = info->rcWindow;
 		info->dwStyle = viewable ? 0x10000000 : 0;         /* WS_VISIBLE */
-		info->dwExStyle = s->topmost ? 0x00000008 : 0;     /* WS_EX_TOPMOST */
+		info->dwExStyle = above((Window) hWnd) ? 0x00000008 : 0;   /* WS_EX_TOPMOST */
 		info->dwWindowStatus = 0;
 		info->cxWindowBorders = info->cyWindowBorders = 0;
 		info->atomWindowType = info->wCreatorVersion = 0;
@@ -313,10 +448,8 @@ BOOL SetWindowPos(HWND hWnd, HWND after, int x, int y, int cx, int cy, UINT flag
 				s->show = SHOW_NORMAL;
 		}
 		if (!(flags & 0x0004)) {                          /* SWP_NOZORDER */
-			if (after == -1)
-				s->topmost = 1;
-			else if (after == -2)
-				s->topmost = 0;
+			if (after == -1 || after == -2)                   /* HWND_TOPMOST, HWND_NOTOPMOST */
+				request_above(client_of(w), after == -1);
 			if (after != -2)
 				XRaiseWindow(d, w);
 		}
@@ -542,8 +675,6 @@ void X4(UINT command)
 struct hotkey { HWND hwnd; int id; UINT mods, vk; KeyCode code; unsigned int mask; };
 static struct hotkey hotkeys[256];
 static int hotkey_count;
-static pthread_t listener;
-static int listening;
 
 static KeySym keysym_of(UINT vk)
 {
@@ -590,7 +721,8 @@ static void post_hotkey(struct hotkey *h)
 	XFlush(dpy);
 }
 
-static void *listen_hotkeys(void *unused)
+/* Hotkeys and always-on-top requests, from the stand-in's first use on. */
+static void *listen_events(void *unused)
 {
 	XEvent e;
 	int i;
@@ -599,6 +731,8 @@ static void *listen_hotkeys(void *unused)
 		enter();
 		while (XPending(dpy)) {
 			XNextEvent(dpy, &e);
+			if (e.type == ClientMessage)
+				apply_above(&e.xclient);
 			if (e.type != KeyPress)
 				continue;
 			for (i = 0; i < hotkey_count; i++)
@@ -635,11 +769,8 @@ BOOL RegisterHotKey(HWND hWnd, int id, UINT mods, UINT vk)
 		XSync(d, False);
 		ok = !x_error;                                        /* BadAccess: another client has it */
 	}
-	if (ok) {
+	if (ok)
 		hotkeys[hotkey_count++] = h;
-		if (!listening)
-			listening = pthread_create(&listener, NULL, listen_hotkeys, NULL) == 0;
-	}
 	leave();
 	return ok;
 }

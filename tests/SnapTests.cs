@@ -118,13 +118,15 @@ public class SnapTests
             NativeMethods.SetForegroundWindow(form.Handle);
             WindowSnapper topMost = Entry(WindowSnapper.SnapAction.TopMost);
             Snap(topMost);
+            Desktop.Pump(() => (ExStyle(form.Handle) & 8u) == 8u);
             Assert.Equal(8u, ExStyle(form.Handle) & 8u);
             Snap(topMost);
+            Desktop.Pump(() => (ExStyle(form.Handle) & 8u) == 0u);
             Assert.Equal(0u, ExStyle(form.Handle) & 8u);
         }
     }
 
-    static uint ExStyle(IntPtr window)
+    internal static uint ExStyle(IntPtr window)
     {
         NativeMethods.WINDOWINFO info = new NativeMethods.WINDOWINFO();
         info.cbSize = (uint)Marshal.SizeOf(info);

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -103,6 +104,38 @@ public class WindowTests
             requested = raised;
             return status.Text;
         }
+    }
+
+    [Fact]
+    public void AlwaysOnTopStaysOnWhenTheOptionsMenuOpens()
+    {
+        using (MainForm main = new MainForm(false))
+        {
+            // Shown without MainForm_Shown, which stops at the file check; the windows that it joins
+            // after the check are set as it sets them.
+            main.Shown -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), main, "MainForm_Shown");
+            Field("licenseForm").SetValue(main, new LicenseForm(1, 1, 1, new Version(2, 0, 0), @"SOFTWARE\WindowSnapperTests\" + Guid.NewGuid().ToString("N"), main, LicenseForm.LicenseMode.Live));
+            Field("updateReminder").SetValue(main, new UpdateReminderForm(1, 1, new Version(2, 0, 0), "WindowSnapper", "http://127.0.0.1:" + FreePort() + "/version/", main, LicenseForm.LicenseMode.Live));
+            main.Show();
+            Assert.True(Desktop.Pump(() => NativeMethods.IsWindowVisible(main.Handle)));
+            ToolStripMenuItem item = (ToolStripMenuItem)Field("mAlwaysOnTop").GetValue(main);
+
+            foreach (bool on in new[] { true, false })
+            {
+                typeof(MainForm).GetMethod("mAlwaysOnTop_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, new object[] { item, EventArgs.Empty });
+                Desktop.Pump(() => (SnapTests.ExStyle(main.Handle) & 8u) == (on ? 8u : 0u));
+                // What opening the Options menu runs.
+                typeof(MainForm).GetMethod("mOptions_DropDownOpening", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, new object[] { null, EventArgs.Empty });
+                Assert.Equal(on, item.Checked);
+                Assert.Equal(on, main.TopMost);
+                Assert.Equal(on ? 1 : 0, AppSettings.startMinimized);
+            }
+        }
+    }
+
+    static FieldInfo Field(string name)
+    {
+        return typeof(MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
     }
 
     [Fact]
