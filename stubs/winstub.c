@@ -721,7 +721,8 @@ static void post_hotkey(struct hotkey *h)
 	XFlush(dpy);
 }
 
-/* Hotkeys and always-on-top requests, from the stand-in's first use on. */
+/* Hotkeys and always-on-top requests, from the stand-in's first use on; the library is built
+   nodelete, so that Mono unloading it at exit does not pull this thread's code away. */
 static void *listen_events(void *unused)
 {
 	XEvent e;
