@@ -91,12 +91,13 @@ public sealed class AppSettings
 		RegistryKey key = Registry.CurrentUser.CreateSubKey(registryKeyPath);
 
 		if(startWithWindows == 1)
-			Registry.SetValue(Registry.CurrentUser + @"\SOFTWARE\Microsoft\Windows\CurrentVersion\Run", Application.ProductName, Application.StartupPath + @"\usage.html");
+			Registry.SetValue(Registry.CurrentUser + @"\SOFTWARE\Microsoft\Windows\CurrentVersion\Run", Application.ProductName, Application.ExecutablePath);
 		else
 		{
 			try
 			{
-				Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run").DeleteValue(Application.ProductName);
+				using(RegistryKey run = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run"))
+					run.DeleteValue(Application.ProductName);
 			} catch(Exception) {}
 		}
 

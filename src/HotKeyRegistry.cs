@@ -62,8 +62,9 @@ public sealed class HotKeyRegistry
 			return;
 
 		// An id that was never registered throws KeyNotFoundException here.
-		if (hotKeyPressed != null)
-			hotKeyPressed(hotKeyData[id]);
+		HotKeyHandler handler = hotKeyPressed;
+		if (handler != null)
+			handler(hotKeyData[id]);
 	}
 
 	//=========================

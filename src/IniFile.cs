@@ -59,7 +59,7 @@ public sealed class IniFile
 
 	public string ReadString(string Section, string Key, string Default)
 	{
-		GetPrivateProfileString(Section, Key, string.Empty, ReturnedString, 1024, INIFileName);
+		GetPrivateProfileString(Section, Key, Default, ReturnedString, 1024, INIFileName);
 		return ReturnedString.ToString();
 	}
 

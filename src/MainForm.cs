@@ -2438,7 +2438,7 @@ public sealed class MainForm : Form {
         dlg.Title = sCaption;
         dlg.DefaultExt = StringTable.GetString(422719630);
         dlg.Filter = StringTable.GetString(422719667);
-        dlg.CheckFileExists = false;
+        dlg.CheckFileExists = true;
         if (dlg.ShowDialog() == DialogResult.OK)
         {
             // A file with an unknown version is rejected inside ImportFromFile before anything is
@@ -3543,12 +3543,13 @@ public sealed class MainForm : Form {
     }
 
     /// <summary>
-    /// Only the hotkey and the editor are handled here; callers remove the row.
+    /// Only the hotkey and the editor are handled here; callers remove the row afterwards, so it
+    /// is still counted.
     /// </summary>
     private void RemoveEntry(WindowSnapper snapper)
     {
         hotKeys.Unregister(snapper.Spacing);
-        if (CountVisibleRows() == 0) {
+        if (CountVisibleRows() <= 1) {
             pHotkey.Visible = false;
             pSettings.Visible = false;
             ClearEditor();

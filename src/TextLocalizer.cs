@@ -48,8 +48,8 @@ public sealed class TextLocalizer
 				if(ConvertText != null)
 					ControlItem.Text = ConvertText;
 
-				_item = (ToolStripMenuItem) ControlItem;
-				if(_item.DropDownItems.Count > 0)
+				_item = ControlItem as ToolStripMenuItem;
+				if(_item != null && _item.DropDownItems.Count > 0)
 					TranslateToolStripItems(_item.DropDownItems);
 			}
 		}
@@ -64,8 +64,8 @@ public sealed class TextLocalizer
 
 		if(isMenuCaption)
 		{
-			output = output.Replace(@"      ", @"\t");
-			output = output.Replace(@"      ", @"\n");
+			output = output.Replace(@"\t", "\t");
+			output = output.Replace(@"\n", "\n");
 		}
 
 		return output;

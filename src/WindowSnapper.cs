@@ -498,7 +498,7 @@ public sealed partial class WindowSnapper
 										resultY++;
 									}
 
-									if (Action == SnapAction.SnapMoveLeft && !SnapManager.IsRectOnScreen(new Rectangle(resultY, offsetLocY, 1, offsetHeight)))
+									if (!SnapManager.IsRectOnScreen(new Rectangle(resultY, offsetLocY, 1, offsetHeight)))
 									{
 										resultY = 100000000;
 									}

@@ -1,6 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.Drawing;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -82,5 +85,34 @@ static class Desktop
         placement.Length = Marshal.SizeOf(placement);
         NativeMethods.GetWindowPlacement(window, ref placement);
         return placement.ShowCmd;
+    }
+
+    /// <summary>
+    /// A main window with what MainForm_Shown joins to it after the file check, where the start
+    /// stops: the localizer, the hotkeys and the licence and update windows.
+    /// </summary>
+    public static MainForm JoinedMainForm()
+    {
+        MainForm main = new MainForm(false);
+        main.Shown -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), main, "MainForm_Shown");
+        MainForm.localizer = new ControlTextLocalizer(StringTable.GetString(422720102));
+        Field("hotKeys").SetValue(main, new HotKeyRegistry(main.Handle));
+        Field("licenseForm").SetValue(main, new LicenseForm(1, 1, 1, new Version(2, 0, 0), @"SOFTWARE\WindowSnapperTests\" + Guid.NewGuid().ToString("N"), main, LicenseForm.LicenseMode.Live));
+        Field("updateReminder").SetValue(main, new UpdateReminderForm(1, 1, new Version(2, 0, 0), "WindowSnapper", "http://127.0.0.1:" + FreePort() + "/version/", main, LicenseForm.LicenseMode.Live));
+        return main;
+    }
+
+    public static FieldInfo Field(string name)
+    {
+        return typeof(MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+    }
+
+    public static int FreePort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
     }
 }

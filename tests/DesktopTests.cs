@@ -94,6 +94,7 @@ public class DesktopTests
             Assert.Equal(7, ini.ReadInt("1", "Missing", 7));
             Assert.Equal(50m, ini.ReadDecimal("3", "Percent", 50m));
             Assert.True(ini.ReadBool("2", "Enabled", true));
+            Assert.Equal("default", ini.ReadString("1", "Missing", "default"));
         }
         finally
         {

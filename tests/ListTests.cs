@@ -5,8 +5,8 @@ using System.Windows.Forms;
 using Xunit;
 
 /// <summary>
-/// Export and import of the list, through MainForm's own methods. MainForm_Shown, which would join
-/// the hotkeys and the localizer, stops at the file check, so the test joins them as it does.
+/// Editing, export and import of the list, through MainForm's own methods, with its pieces joined
+/// as MainForm_Shown joins them.
 /// </summary>
 public class ListTests
 {
@@ -60,6 +60,46 @@ public class ListTests
             WindowSnapper builtIn = (WindowSnapper)grid.Rows[1].Tag;
             Assert.Equal(WindowSnapper.SnapAction.Maximize, builtIn.Action);
             Assert.True(builtIn.Enabled);
+        }
+    }
+
+    [Fact]
+    public void DeletingTheLastShownEntryHidesTheEditor()
+    {
+        using (MainForm form = Desktop.JoinedMainForm())
+        {
+            form.Show();
+            WindowSnapper custom = new WindowSnapper(), builtIn = new WindowSnapper();
+            builtIn.Action = WindowSnapper.SnapAction.Maximize;
+            builtIn.Enabled = true;
+            Call(form, "InsertRow", custom, 0);
+            Call(form, "InsertRow", builtIn, 1);
+            // Built-in entries are hidden.
+            Call(form, "ApplyBuiltInVisibility");
+            DataGridView grid = (DataGridView)Desktop.Field("dataGridView").GetValue(form);
+            grid.CurrentCell = grid.Rows[0].Cells[0];
+            Panel hotkey = (Panel)Desktop.Field("pHotkey").GetValue(form), settings = (Panel)Desktop.Field("pSettings").GetValue(form);
+            Assert.True(hotkey.Visible && settings.Visible);
+
+            // The delete item's handler, with Yes in the box that asks.
+            using (Timer timer = new Timer())
+            {
+                timer.Interval = 300;
+                timer.Tick += (sender, e) =>
+                {
+                    Form box = Application.OpenForms[Application.OpenForms.Count - 1];
+                    if (box.Modal)
+                    {
+                        timer.Stop();
+                        ((Button)box.AcceptButton).PerformClick();
+                    }
+                };
+                timer.Start();
+                Call(form, "mDelete_Click", null, EventArgs.Empty);
+            }
+
+            Assert.Equal(1, grid.Rows.Count);
+            Assert.False(hotkey.Visible || settings.Visible);
         }
     }
 }

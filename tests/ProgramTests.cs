@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using Xunit;
 
 public class ProgramTests
@@ -37,7 +38,10 @@ public class ProgramTests
         AppSettings.dialogHeight = 433;
         AppSettings.language = 2;
         AppSettings.checkUpdates = 0;
+        AppSettings.startWithWindows = 1;
         AppSettings.SaveSettings();
+        // Start with Windows runs the program itself.
+        Assert.Equal(Application.ExecutablePath, Registry.GetValue(@"HKEY_CURRENT_USER\SOFTWARE\Microsoft\Windows\CurrentVersion\Run", "WindowSnapper", null));
 
         AppSettings.windowWidth = AppSettings.windowTop = AppSettings.dialogHeight = AppSettings.language = AppSettings.checkUpdates = -1;
         AppSettings.LoadSettings();
@@ -47,5 +51,19 @@ public class ProgramTests
         Assert.Equal(433, AppSettings.dialogHeight);
         Assert.Equal(2, AppSettings.language);
         Assert.Equal(0, AppSettings.checkUpdates);
+    }
+
+    [Fact]
+    public void MenusAreTranslatedPastToolStripItemsThatAreNoMenus()
+    {
+        ToolStripMenuItem update = new ToolStripMenuItem("update");
+        update.Name = "btnUpdate";
+        ToolStrip strip = new ToolStrip(new ToolStripLabel("label"), new ToolStripTextBox() { Text = "text" }, update);
+
+        TextLocalizer localizer = new TextLocalizer("UpdateReminder");
+        localizer.SetLanguage(1);
+        localizer.TranslateToolStripItems(strip.Items);
+        Assert.Equal("更新", update.Text);
+        new ControlTextLocalizer(StringTable.GetString(422720102)).TranslateToolStripItems(strip.Items);
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -55,7 +54,7 @@ public class WindowTests
 
         public VersionServer(string version)
         {
-            Url = "http://127.0.0.1:" + FreePort() + "/version/";
+            Url = "http://127.0.0.1:" + Desktop.FreePort() + "/version/";
             listener.Prefixes.Add(Url);
             listener.Start();
             new Thread(() =>
@@ -82,15 +81,6 @@ public class WindowTests
         }
     }
 
-    static int FreePort()
-    {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
-    }
-
     static string Check(string url, out bool requested)
     {
         bool raised = false;
@@ -109,16 +99,11 @@ public class WindowTests
     [Fact]
     public void AlwaysOnTopStaysOnWhenTheOptionsMenuOpens()
     {
-        using (MainForm main = new MainForm(false))
+        using (MainForm main = Desktop.JoinedMainForm())
         {
-            // Shown without MainForm_Shown, which stops at the file check; the windows that it joins
-            // after the check are set as it sets them.
-            main.Shown -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), main, "MainForm_Shown");
-            Field("licenseForm").SetValue(main, new LicenseForm(1, 1, 1, new Version(2, 0, 0), @"SOFTWARE\WindowSnapperTests\" + Guid.NewGuid().ToString("N"), main, LicenseForm.LicenseMode.Live));
-            Field("updateReminder").SetValue(main, new UpdateReminderForm(1, 1, new Version(2, 0, 0), "WindowSnapper", "http://127.0.0.1:" + FreePort() + "/version/", main, LicenseForm.LicenseMode.Live));
             main.Show();
             Assert.True(Desktop.Pump(() => NativeMethods.IsWindowVisible(main.Handle)));
-            ToolStripMenuItem item = (ToolStripMenuItem)Field("mAlwaysOnTop").GetValue(main);
+            ToolStripMenuItem item = (ToolStripMenuItem)Desktop.Field("mAlwaysOnTop").GetValue(main);
 
             foreach (bool on in new[] { true, false })
             {
@@ -131,11 +116,6 @@ public class WindowTests
                 Assert.Equal(on ? 1 : 0, AppSettings.startMinimized);
             }
         }
-    }
-
-    static FieldInfo Field(string name)
-    {
-        return typeof(MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
     }
 
     [Fact]
@@ -152,7 +132,7 @@ public class WindowTests
             Assert.Contains("This is the newest version.", Check(server.Url, out requested));
             Assert.False(requested);
         }
-        Assert.Contains("The check for updates failed.", Check("http://127.0.0.1:" + FreePort() + "/version/", out requested));
+        Assert.Contains("The check for updates failed.", Check("http://127.0.0.1:" + Desktop.FreePort() + "/version/", out requested));
         Assert.False(requested);
     }
 }
