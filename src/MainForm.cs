@@ -1920,8 +1920,8 @@ public sealed class MainForm : Form {
         // While the hotkey box has focus, a key combination that is already in use shows which
         // entry owns it instead of running that entry.
         if (tHotkey.Focused) {
-            if (snapper.Title != tHotkey.GetSavedText()) {
-                lWarning.Text = string.Format(StringTable.GetString(422719491), snapper.Title, localizer.GetText(StringTable.GetString(422719549), false), snapper.ModeLabels[AppSettings.language]);
+            if (snapper.HotkeyText != tHotkey.GetSavedText()) {
+                lWarning.Text = string.Format(StringTable.GetString(422719491), snapper.HotkeyText, localizer.GetText(StringTable.GetString(422719549), false), snapper.Names[AppSettings.language]);
             }
             return;
         }
@@ -1977,7 +1977,7 @@ public sealed class MainForm : Form {
 
         // For a user entry, the open editor's values are written back first, so a snap uses what
         // is currently shown, not what was last stored.
-        if (!snapper.Enabled && isActive) StoreEditor(ref currentSnapper);
+        if (!snapper.BuiltIn && isActive) StoreEditor(ref currentSnapper);
         snapper.Snap();
     }
 
@@ -2051,7 +2051,7 @@ public sealed class MainForm : Form {
         if (!ApplyHotkey(ref currentSnapper, hotkeyCode, hotkeyText)) {
             tHotkey.RestoreSavedText();
         } else {
-            dataGridView.CurrentRow.Cells[1].Value = currentSnapper.Title;
+            dataGridView.CurrentRow.Cells[1].Value = currentSnapper.HotkeyText;
         }
         return true;
     }
@@ -2122,13 +2122,13 @@ public sealed class MainForm : Form {
         } else if (snapper.YAnchor == WindowSnapper.Anchor.Bottom) {
             snapper.YOffset += windowHeight;
         }
-        snapper.MaxWidth = placement.NormalPosition.Width - placement.NormalPosition.Left;
-        snapper.MaxHeight = placement.NormalPosition.Height - placement.NormalPosition.Top;
+        snapper.Width = placement.NormalPosition.Width - placement.NormalPosition.Left;
+        snapper.Height = placement.NormalPosition.Height - placement.NormalPosition.Top;
         snapper.XPercent = (decimal)(snapper.XOffset - screenLeft) / (decimal)screenWidth * 100m;
         snapper.YPercent = (decimal)(snapper.YOffset - screenTop) / (decimal)screenHeight * 100m;
         // A zero-sized working area would make these divisions throw.
-        snapper.WidthPercent = (decimal)snapper.MaxWidth / (decimal)screenWidth * 100m;
-        snapper.HeightPercent = (decimal)snapper.MaxHeight / (decimal)screenHeight * 100m;
+        snapper.WidthPercent = (decimal)snapper.Width / (decimal)screenWidth * 100m;
+        snapper.HeightPercent = (decimal)snapper.Height / (decimal)screenHeight * 100m;
     }
 
     /// <summary>
@@ -2491,20 +2491,20 @@ public sealed class MainForm : Form {
     }
 
     /// <summary>
-    /// Rows of built-in (Enabled) entries follow the show-built-in option; user rows are always
+    /// Rows of built-in entries follow the show-built-in option; user rows are always
     /// visible.
     /// </summary>
     private void ApplyBuiltInVisibility()
     {
         foreach (DataGridViewRow row in dataGridView.Rows) {
             WindowSnapper snapper = (WindowSnapper)row.Tag;
-            if (snapper.Enabled) {
+            if (snapper.BuiltIn) {
                 row.Visible = mShowBuiltIn.Checked;
             }
         }
         if (currentSnapper == null) return;
 
-        if (currentSnapper.Enabled) {
+        if (currentSnapper.BuiltIn) {
             if (mShowBuiltIn.Checked) {
                 ShowEntry(currentSnapper);
                 return;
@@ -2957,12 +2957,12 @@ public sealed class MainForm : Form {
         nWidthPixels.Enabled = rWidthPixels.Checked;
         if (rWidthPixels.Checked) {
             currentSnapper.WidthMode = WindowSnapper.OffsetMode.Pixels;
-            nWidthPixels.Value = currentSnapper.MaxWidth;
+            nWidthPixels.Value = currentSnapper.Width;
             nWidthPixels.Text = nWidthPixels.Value.ToString();
             lWidthPixelsUnit.Enabled = true;
             return;
         }
-        currentSnapper.MaxWidth = (int)nWidthPixels.Value;
+        currentSnapper.Width = (int)nWidthPixels.Value;
         nWidthPixels.Text = string.Empty;
         lWidthPixelsUnit.Enabled = false;
     }
@@ -3007,12 +3007,12 @@ public sealed class MainForm : Form {
         nHeightPixels.Enabled = rHeightPixels.Checked;
         if (rHeightPixels.Checked) {
             currentSnapper.HeightMode = WindowSnapper.OffsetMode.Pixels;
-            nHeightPixels.Value = currentSnapper.MaxHeight;
+            nHeightPixels.Value = currentSnapper.Height;
             nHeightPixels.Text = nHeightPixels.Value.ToString();
             lHeightPixelsUnit.Enabled = true;
             return;
         }
-        currentSnapper.MaxHeight = (int)nHeightPixels.Value;
+        currentSnapper.Height = (int)nHeightPixels.Value;
         nHeightPixels.Text = string.Empty;
         lHeightPixelsUnit.Enabled = false;
     }
@@ -3104,10 +3104,10 @@ public sealed class MainForm : Form {
         if (e.RowIndex < 0 || currentSnapper == null || (object)currentSnapper != dataGridView.Rows[e.RowIndex].Tag) return;
         if (dataGridView.Rows[e.RowIndex].Cells[0].Value == null) {
             // The name is kept per language, in the slot for the language now shown.
-            currentSnapper.ModeLabels[AppSettings.language] = string.Empty;
+            currentSnapper.Names[AppSettings.language] = string.Empty;
             return;
         }
-        currentSnapper.ModeLabels[AppSettings.language] = dataGridView.Rows[e.RowIndex].Cells[0].Value.ToString();
+        currentSnapper.Names[AppSettings.language] = dataGridView.Rows[e.RowIndex].Cells[0].Value.ToString();
     }
 
     private void dataGridView_KeyDown(object sender, KeyEventArgs e)
@@ -3174,11 +3174,11 @@ public sealed class MainForm : Form {
     {
         if (currentSnapper == null) return false;
         // Built-in entries can never be deleted; only a warning is shown.
-        if (currentSnapper.Enabled) {
+        if (currentSnapper.BuiltIn) {
             MessageBox.Show(localizer.GetText(StringTable.GetString(422719726), false), appTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             return false;
         }
-        if (MessageBox.Show(localizer.GetText(StringTable.GetString(422719768), false) + StringTable.GetString(422719796) + currentSnapper.ModeLabels[AppSettings.language], appTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes) {
+        if (MessageBox.Show(localizer.GetText(StringTable.GetString(422719768), false) + StringTable.GetString(422719796) + currentSnapper.Names[AppSettings.language], appTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes) {
             return true;
         }
         return false;
@@ -3202,24 +3202,24 @@ public sealed class MainForm : Form {
             // that entry, and loading goes on with the next number.
             try {
                 key = Registry.CurrentUser.OpenSubKey(string.Format(StringTable.GetString(422719803), keyPath, keyNumber++));
-                snapper.ModeLabels[0] = (string)key.GetValue(StringTable.GetString(422719789), string.Empty);
-                snapper.ModeLabels[1] = (string)key.GetValue(StringTable.GetString(422719825), string.Empty);
-                snapper.ModeLabels[2] = (string)key.GetValue(StringTable.GetString(422719813), string.Empty);
-                snapper.Spacing = (int)key.GetValue(StringTable.GetString(422719817), 0);
-                snapper.Title = (string)key.GetValue(StringTable.GetString(422719843), string.Empty);
-                // A zero key code or an empty title means no hotkey; the title becomes the
+                snapper.Names[0] = (string)key.GetValue(StringTable.GetString(422719789), string.Empty);
+                snapper.Names[1] = (string)key.GetValue(StringTable.GetString(422719825), string.Empty);
+                snapper.Names[2] = (string)key.GetValue(StringTable.GetString(422719813), string.Empty);
+                snapper.HotkeyCode = (int)key.GetValue(StringTable.GetString(422719817), 0);
+                snapper.HotkeyText = (string)key.GetValue(StringTable.GetString(422719843), string.Empty);
+                // A zero key code or an empty hotkey text means no hotkey; the text becomes the
                 // localized empty-hotkey text.
-                if (snapper.Spacing == 0 || snapper.Title.Length == 0) {
-                    snapper.Spacing = 0;
-                    snapper.Title = localizer.GetText(StringTable.GetString(422718959), false);
+                if (snapper.HotkeyCode == 0 || snapper.HotkeyText.Length == 0) {
+                    snapper.HotkeyCode = 0;
+                    snapper.HotkeyText = localizer.GetText(StringTable.GetString(422718959), false);
                 }
                 // A key combination that cannot be registered, for example one already taken, is
                 // dropped instead of failing the entry.
-                if (snapper.Spacing != 0 && !hotKeys.Register(snapper.Spacing, snapper)) {
-                    snapper.Spacing = 0;
-                    snapper.Title = localizer.GetText(StringTable.GetString(422718959), false);
+                if (snapper.HotkeyCode != 0 && !hotKeys.Register(snapper.HotkeyCode, snapper)) {
+                    snapper.HotkeyCode = 0;
+                    snapper.HotkeyText = localizer.GetText(StringTable.GetString(422718959), false);
                 }
-                snapper.Enabled = Convert.ToBoolean((string)key.GetValue(StringTable.GetString(422719901), StringTable.GetString(422719872)));
+                snapper.BuiltIn = Convert.ToBoolean((string)key.GetValue(StringTable.GetString(422719901), StringTable.GetString(422719872)));
                 snapper.Action = (WindowSnapper.SnapAction)(int)key.GetValue(StringTable.GetString(422719924), 0);
                 snapper.TrackingEnabled = Convert.ToBoolean((string)key.GetValue(StringTable.GetString(422719911), StringTable.GetString(422719872)));
                 snapper.Generation = nextGeneration++;
@@ -3260,8 +3260,8 @@ public sealed class MainForm : Form {
                 snapper.XOffset = (int)key.GetValue(StringTable.GetString(422710892), 0);
                 snapper.YOffset = (int)key.GetValue(StringTable.GetString(422710943), 0);
                 // Missing pixel sizes default to 500 here, while file import defaults them to 0.
-                snapper.MaxWidth = (int)key.GetValue(StringTable.GetString(422710914), 500);
-                snapper.MaxHeight = (int)key.GetValue(StringTable.GetString(422710961), 500);
+                snapper.Width = (int)key.GetValue(StringTable.GetString(422710914), 500);
+                snapper.Height = (int)key.GetValue(StringTable.GetString(422710961), 500);
                 snapper.XPercent = Convert.ToDecimal((string)key.GetValue(StringTable.GetString(422710959), StringTable.GetString(422711002)));
                 snapper.YPercent = Convert.ToDecimal((string)key.GetValue(StringTable.GetString(422710977), StringTable.GetString(422711002)));
                 snapper.WidthPercent = Convert.ToDecimal((string)key.GetValue(StringTable.GetString(422711036), StringTable.GetString(422711002)));
@@ -3297,14 +3297,14 @@ public sealed class MainForm : Form {
             // completion flag is set.
             RegistryKey key = Registry.CurrentUser.CreateSubKey(string.Format(StringTable.GetString(422719803), keyPath, row.Index + 1));
             try {
-                key.SetValue(StringTable.GetString(422719789), snapper.ModeLabels[0]);
-                key.SetValue(StringTable.GetString(422719825), snapper.ModeLabels[1]);
-                key.SetValue(StringTable.GetString(422719813), snapper.ModeLabels[2]);
-                key.SetValue(StringTable.GetString(422719817), snapper.Spacing);
-                key.SetValue(StringTable.GetString(422719843), snapper.Title);
+                key.SetValue(StringTable.GetString(422719789), snapper.Names[0]);
+                key.SetValue(StringTable.GetString(422719825), snapper.Names[1]);
+                key.SetValue(StringTable.GetString(422719813), snapper.Names[2]);
+                key.SetValue(StringTable.GetString(422719817), snapper.HotkeyCode);
+                key.SetValue(StringTable.GetString(422719843), snapper.HotkeyText);
                 // Booleans are written through SetValue as their text form, which LoadFromRegistry
                 // reads back with Convert.ToBoolean.
-                key.SetValue(StringTable.GetString(422719901), snapper.Enabled);
+                key.SetValue(StringTable.GetString(422719901), snapper.BuiltIn);
                 key.SetValue(StringTable.GetString(422719924), (int)snapper.Action);
                 key.SetValue(StringTable.GetString(422719911), snapper.TrackingEnabled);
                 // Non-custom entries store only the common values; the finally still closes the
@@ -3327,12 +3327,12 @@ public sealed class MainForm : Form {
                 key.SetValue(StringTable.GetString(422711079), snapper.YStep);
                 key.SetValue(StringTable.GetString(422719988), snapper.UseWidth);
                 key.SetValue(StringTable.GetString(422710855), (int)snapper.WidthMode);
-                key.SetValue(StringTable.GetString(422710914), snapper.MaxWidth);
+                key.SetValue(StringTable.GetString(422710914), snapper.Width);
                 key.SetValue(StringTable.GetString(422711036), snapper.WidthPercent.ToString(StringTable.GetString(422711160)));
                 key.SetValue(StringTable.GetString(422711125), snapper.WidthStep);
                 key.SetValue(StringTable.GetString(422719983), snapper.UseHeight);
                 key.SetValue(StringTable.GetString(422710898), (int)snapper.HeightMode);
-                key.SetValue(StringTable.GetString(422710961), snapper.MaxHeight);
+                key.SetValue(StringTable.GetString(422710961), snapper.Height);
                 key.SetValue(StringTable.GetString(422711059), snapper.HeightPercent.ToString(StringTable.GetString(422711160)));
                 key.SetValue(StringTable.GetString(422711119), snapper.HeightStep);
             } catch (Exception) {
@@ -3357,12 +3357,12 @@ public sealed class MainForm : Form {
         foreach (DataGridViewRow row in dataGridView.Rows) {
             WindowSnapper snapper = (WindowSnapper)row.Tag;
             string section = (row.Index + 1).ToString();
-            ini.WriteString(section, StringTable.GetString(422719789), snapper.ModeLabels[0]);
-            ini.WriteString(section, StringTable.GetString(422719825), snapper.ModeLabels[1]);
-            ini.WriteString(section, StringTable.GetString(422719813), snapper.ModeLabels[2]);
-            ini.WriteInt(section, StringTable.GetString(422719817), snapper.Spacing);
-            ini.WriteString(section, StringTable.GetString(422719843), snapper.Title);
-            ini.WriteBool(section, StringTable.GetString(422719901), snapper.Enabled);
+            ini.WriteString(section, StringTable.GetString(422719789), snapper.Names[0]);
+            ini.WriteString(section, StringTable.GetString(422719825), snapper.Names[1]);
+            ini.WriteString(section, StringTable.GetString(422719813), snapper.Names[2]);
+            ini.WriteInt(section, StringTable.GetString(422719817), snapper.HotkeyCode);
+            ini.WriteString(section, StringTable.GetString(422719843), snapper.HotkeyText);
+            ini.WriteBool(section, StringTable.GetString(422719901), snapper.BuiltIn);
             ini.WriteInt(section, StringTable.GetString(422719924), (int)snapper.Action);
             ini.WriteBool(section, StringTable.GetString(422719911), snapper.TrackingEnabled);
             if (snapper.Action == WindowSnapper.SnapAction.Custom) {
@@ -3380,12 +3380,12 @@ public sealed class MainForm : Form {
                 ini.WriteInt(section, StringTable.GetString(422711079), snapper.YStep);
                 ini.WriteBool(section, StringTable.GetString(422719988), snapper.UseWidth);
                 ini.WriteInt(section, StringTable.GetString(422710855), (int)snapper.WidthMode);
-                ini.WriteInt(section, StringTable.GetString(422710914), snapper.MaxWidth);
+                ini.WriteInt(section, StringTable.GetString(422710914), snapper.Width);
                 ini.WriteDecimal(section, StringTable.GetString(422711036), snapper.WidthPercent);
                 ini.WriteInt(section, StringTable.GetString(422711125), snapper.WidthStep);
                 ini.WriteBool(section, StringTable.GetString(422719983), snapper.UseHeight);
                 ini.WriteInt(section, StringTable.GetString(422710898), (int)snapper.HeightMode);
-                ini.WriteInt(section, StringTable.GetString(422710961), snapper.MaxHeight);
+                ini.WriteInt(section, StringTable.GetString(422710961), snapper.Height);
                 ini.WriteDecimal(section, StringTable.GetString(422711059), snapper.HeightPercent);
                 ini.WriteInt(section, StringTable.GetString(422711119), snapper.HeightStep);
             }
@@ -3418,25 +3418,25 @@ public sealed class MainForm : Form {
         while (section <= lastSection) {
             WindowSnapper snapper = new WindowSnapper();
             string name = section.ToString();
-            snapper.ModeLabels[0] = ini.ReadString(name, StringTable.GetString(422719789), string.Empty).Trim();
-            snapper.ModeLabels[1] = ini.ReadString(name, StringTable.GetString(422719825), string.Empty).Trim();
-            snapper.ModeLabels[2] = ini.ReadString(name, StringTable.GetString(422719813), string.Empty).Trim();
+            snapper.Names[0] = ini.ReadString(name, StringTable.GetString(422719789), string.Empty).Trim();
+            snapper.Names[1] = ini.ReadString(name, StringTable.GetString(422719825), string.Empty).Trim();
+            snapper.Names[2] = ini.ReadString(name, StringTable.GetString(422719813), string.Empty).Trim();
             // An open-ended import (lastSection uint.MaxValue) stops at the first section with all
             // three names empty. A bounded import reads every section in its range.
-            if (lastSection == uint.MaxValue && snapper.ModeLabels[0] == string.Empty && snapper.ModeLabels[1] == string.Empty && snapper.ModeLabels[2] == string.Empty) {
+            if (lastSection == uint.MaxValue && snapper.Names[0] == string.Empty && snapper.Names[1] == string.Empty && snapper.Names[2] == string.Empty) {
                 break;
             }
-            snapper.Spacing = ini.ReadInt(name, StringTable.GetString(422719817), 0);
-            snapper.Title = ini.ReadString(name, StringTable.GetString(422719843), string.Empty);
-            if (snapper.Spacing == 0 || snapper.Title.Length == 0) {
-                snapper.Spacing = 0;
-                snapper.Title = localizer.GetText(StringTable.GetString(422718959), false);
+            snapper.HotkeyCode = ini.ReadInt(name, StringTable.GetString(422719817), 0);
+            snapper.HotkeyText = ini.ReadString(name, StringTable.GetString(422719843), string.Empty);
+            if (snapper.HotkeyCode == 0 || snapper.HotkeyText.Length == 0) {
+                snapper.HotkeyCode = 0;
+                snapper.HotkeyText = localizer.GetText(StringTable.GetString(422718959), false);
             }
-            if (snapper.Spacing != 0 && !hotKeys.Register(snapper.Spacing, snapper)) {
-                snapper.Spacing = 0;
-                snapper.Title = localizer.GetText(StringTable.GetString(422718959), false);
+            if (snapper.HotkeyCode != 0 && !hotKeys.Register(snapper.HotkeyCode, snapper)) {
+                snapper.HotkeyCode = 0;
+                snapper.HotkeyText = localizer.GetText(StringTable.GetString(422718959), false);
             }
-            snapper.Enabled = ini.ReadBool(name, StringTable.GetString(422719901), false);
+            snapper.BuiltIn = ini.ReadBool(name, StringTable.GetString(422719901), false);
             // Missing integer fields read as 0, which is the Pixels mode and the first anchor.
             snapper.Action = (WindowSnapper.SnapAction)(int)ini.ReadUInt(name, StringTable.GetString(422719924), 0u);
             snapper.TrackingEnabled = ini.ReadBool(name, StringTable.GetString(422719911), false);
@@ -3471,8 +3471,8 @@ public sealed class MainForm : Form {
                 if ((int)snapper.HeightMode > 2) snapper.HeightMode = WindowSnapper.OffsetMode.Pixels;
                 snapper.XOffset = ini.ReadInt(name, StringTable.GetString(422710892), 0);
                 snapper.YOffset = ini.ReadInt(name, StringTable.GetString(422710943), 0);
-                snapper.MaxWidth = ini.ReadInt(name, StringTable.GetString(422710914), 0);
-                snapper.MaxHeight = ini.ReadInt(name, StringTable.GetString(422710961), 0);
+                snapper.Width = ini.ReadInt(name, StringTable.GetString(422710914), 0);
+                snapper.Height = ini.ReadInt(name, StringTable.GetString(422710961), 0);
                 // Missing percentages default to 50, unlike the registry path.
                 snapper.XPercent = ini.ReadDecimal(name, StringTable.GetString(422710959), 50m);
                 snapper.YPercent = ini.ReadDecimal(name, StringTable.GetString(422710977), 50m);
@@ -3497,7 +3497,7 @@ public sealed class MainForm : Form {
     {
         foreach (DataGridViewRow row in dataGridView.Rows) {
             WindowSnapper snapper = (WindowSnapper)row.Tag;
-            hotKeys.Unregister(snapper.Spacing);
+            hotKeys.Unregister(snapper.HotkeyCode);
         }
         dataGridView.Rows.Clear();
         nextGeneration = 0u;
@@ -3509,7 +3509,7 @@ public sealed class MainForm : Form {
     /// </summary>
     private void AddEntry(WindowSnapper snapper, bool atEnd)
     {
-        snapper.Title = localizer.GetText(StringTable.GetString(422718959), false);
+        snapper.HotkeyText = localizer.GetText(StringTable.GetString(422718959), false);
         // Pre-increment here, while loaders use post-increment, so added entries never take
         // generation 0.
         snapper.Generation = ++nextGeneration;
@@ -3537,8 +3537,8 @@ public sealed class MainForm : Form {
         if (CountVisibleRows() == 1) {
             dataGridView.CurrentCell = null;
         }
-        dataGridView.Rows[index].Cells[0].Value = snapper.ModeLabels[AppSettings.language];
-        dataGridView.Rows[index].Cells[1].Value = snapper.Title;
+        dataGridView.Rows[index].Cells[0].Value = snapper.Names[AppSettings.language];
+        dataGridView.Rows[index].Cells[1].Value = snapper.HotkeyText;
         dataGridView.Rows[index].Tag = snapper;
     }
 
@@ -3548,7 +3548,7 @@ public sealed class MainForm : Form {
     /// </summary>
     private void RemoveEntry(WindowSnapper snapper)
     {
-        hotKeys.Unregister(snapper.Spacing);
+        hotKeys.Unregister(snapper.HotkeyCode);
         if (CountVisibleRows() <= 1) {
             pHotkey.Visible = false;
             pSettings.Visible = false;
@@ -3561,14 +3561,14 @@ public sealed class MainForm : Form {
         if (snapper == null) return;
         ClearEditor();
         // A built-in entry keeps the editor empty and hidden while built-ins are not shown.
-        if (snapper.Enabled && !mShowBuiltIn.Checked) return;
+        if (snapper.BuiltIn && !mShowBuiltIn.Checked) return;
 
         pHotkey.Visible = true;
-        tHotkey.SetHotkeyCode(snapper.Spacing);
-        if (snapper.Spacing == 0) {
+        tHotkey.SetHotkeyCode(snapper.HotkeyCode);
+        if (snapper.HotkeyCode == 0) {
             tHotkey.SetText(localizer.GetText(StringTable.GetString(422718959), false));
         } else {
-            tHotkey.SetText(snapper.Title);
+            tHotkey.SetText(snapper.HotkeyText);
         }
         if (snapper.Action == WindowSnapper.SnapAction.Custom) {
             pSettings.Visible = true;
@@ -3576,7 +3576,7 @@ public sealed class MainForm : Form {
             pSettings.Visible = false;
         }
         // Built-in entries show their settings read-only.
-        pSettings.Enabled = !snapper.Enabled;
+        pSettings.Enabled = !snapper.BuiltIn;
         cbUseX.Checked = snapper.UseX;
         cbUseY.Checked = snapper.UseY;
         cbUseWidth.Checked = snapper.UseWidth;
@@ -3615,8 +3615,8 @@ public sealed class MainForm : Form {
         // their stored values.
         if (rXPixels.Checked) currentSnapper.XOffset = (int)nXPixels.Value;
         if (rYPixels.Checked) currentSnapper.YOffset = (int)nYPixels.Value;
-        if (rWidthPixels.Checked) currentSnapper.MaxWidth = (int)nWidthPixels.Value;
-        if (rHeightPixels.Checked) currentSnapper.MaxHeight = (int)nHeightPixels.Value;
+        if (rWidthPixels.Checked) currentSnapper.Width = (int)nWidthPixels.Value;
+        if (rHeightPixels.Checked) currentSnapper.Height = (int)nHeightPixels.Value;
         if (rXPercent.Checked) currentSnapper.XPercent = nXPercent.Value;
         if (rYPercent.Checked) currentSnapper.YPercent = nYPercent.Value;
         if (rWidthPercent.Checked) currentSnapper.WidthPercent = nWidthPercent.Value;
@@ -3636,19 +3636,19 @@ public sealed class MainForm : Form {
     private bool ApplyHotkey(ref WindowSnapper snapper, int hotkeyCode, string hotkeyText)
     {
         if (snapper == null) return false;
-        if (snapper.Spacing != hotkeyCode) {
+        if (snapper.HotkeyCode != hotkeyCode) {
             if (hotkeyCode != 0) {
                 if (hotKeys.Register(hotkeyCode, snapper)) {
-                    hotKeys.Unregister(snapper.Spacing);
-                    snapper.Spacing = hotkeyCode;
-                    snapper.Title = hotkeyText;
+                    hotKeys.Unregister(snapper.HotkeyCode);
+                    snapper.HotkeyCode = hotkeyCode;
+                    snapper.HotkeyText = hotkeyText;
                     return true;
                 }
                 return false;
             }
-            hotKeys.Unregister(snapper.Spacing);
-            snapper.Spacing = hotkeyCode;
-            snapper.Title = hotkeyText;
+            hotKeys.Unregister(snapper.HotkeyCode);
+            snapper.HotkeyCode = hotkeyCode;
+            snapper.HotkeyText = hotkeyText;
             return true;
         }
         return false;
@@ -3737,14 +3737,14 @@ public sealed class MainForm : Form {
     }
 
     /// <summary>
-    /// FindNextRow and FindPreviousRow skip built-in (Enabled) entries and return null when no user
+    /// FindNextRow and FindPreviousRow skip built-in entries and return null when no user
     /// entry lies in that direction.
     /// </summary>
     private DataGridViewRow FindNextRow(int index)
     {
         for (int i = index + 1; i < dataGridView.Rows.Count; i++) {
             WindowSnapper snapper = (WindowSnapper)dataGridView.Rows[i].Tag;
-            if (!snapper.Enabled) {
+            if (!snapper.BuiltIn) {
                 return dataGridView.Rows[i];
             }
         }
@@ -3755,7 +3755,7 @@ public sealed class MainForm : Form {
     {
         for (int i = index - 1; i >= 0; i--) {
             WindowSnapper snapper = (WindowSnapper)dataGridView.Rows[i].Tag;
-            if (!snapper.Enabled) {
+            if (!snapper.BuiltIn) {
                 return dataGridView.Rows[i];
             }
         }
@@ -3800,9 +3800,9 @@ public sealed class MainForm : Form {
         dataGridView.Columns[1].HeaderText = localizer.GetText(StringTable.GetString(422721532), false);
         foreach (DataGridViewRow row in dataGridView.Rows) {
             WindowSnapper snapper = (WindowSnapper)row.Tag;
-            row.Cells[0].Value = snapper.ModeLabels[AppSettings.language];
-            // Only rows with no hotkey get new text; a set hotkey keeps its key-name title.
-            if (snapper.Spacing == 0) {
+            row.Cells[0].Value = snapper.Names[AppSettings.language];
+            // Only rows with no hotkey get new text; a set hotkey keeps its key-name text.
+            if (snapper.HotkeyCode == 0) {
                 row.Cells[1].Value = localizer.GetText(StringTable.GetString(422718959), false);
             }
         }

@@ -129,7 +129,7 @@ public sealed class WindowPickerForm : Form
 
         public override string ToString()
         {
-            return Snapper.ModeLabels[AppSettings.language];
+            return Snapper.Names[AppSettings.language];
         }
     }
 }

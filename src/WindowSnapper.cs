@@ -13,8 +13,8 @@ public sealed partial class WindowSnapper
 	#region fields
 
 	public uint Generation;
-	public bool Enabled;
-	public int Spacing;
+	public bool BuiltIn;
+	public int HotkeyCode;
 	public WindowSnapper.SnapAction Action;
 	public bool UseX;
 	public bool UseY;
@@ -35,8 +35,8 @@ public sealed partial class WindowSnapper
 	#endregion fields
 
 	#region fields
-	public string[] ModeLabels = new string[3];
-	public string Title = StringTable.GetString(422718959);
+	public string[] Names = new string[3];
+	public string HotkeyText = StringTable.GetString(422718959);
 	[System.Runtime.InteropServices.DllImport("Helper.dll", EntryPoint = "X4")]
 	private static extern void RunHelper(uint command);
 	public static System.Windows.Forms.Control OwnerControl;
@@ -46,15 +46,15 @@ public sealed partial class WindowSnapper
 
 
 	public WindowSnapper.Anchor XAnchor = WindowSnapper.Anchor.Left;
-	public Int32 MaxWidth = 500, MaxHeight = 500;
+	public Int32 Width = 500, Height = 500;
 	public decimal XPercent = 50, YPercent = 50, WidthPercent = 50, HeightPercent = 50;
 	public bool TrackingEnabled = true;
 	#endregion
 	#region ctor
 	public WindowSnapper()
 	{
-		ModeLabels[0] = StringTable.GetString(422708036);
-		ModeLabels[1] = ModeLabels[2] = StringTable.GetString(422708040);
+		Names[0] = StringTable.GetString(422708036);
+		Names[1] = Names[2] = StringTable.GetString(422708040);
 	}
 	#endregion ctor
 
@@ -174,7 +174,7 @@ public sealed partial class WindowSnapper
 			{
 				if (WidthMode == OffsetMode.Absolute)
 				{
-					offsetWidth = MaxWidth;
+					offsetWidth = Width;
 				}
 				else if (WidthMode == OffsetMode.Percent)
 				{
@@ -194,7 +194,7 @@ public sealed partial class WindowSnapper
 			{
 				if (HeightMode == OffsetMode.Absolute)
 				{
-					offsetHeight = MaxHeight;
+					offsetHeight = Height;
 				}
 				else if (HeightMode == OffsetMode.Percent)
 				{

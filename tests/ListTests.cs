@@ -27,17 +27,17 @@ public class ListTests
             DataGridView grid = (DataGridView)typeof(MainForm).GetField("dataGridView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
 
             WindowSnapper custom = new WindowSnapper();
-            custom.ModeLabels = new[] { "Left third", "左三分之一", "左三分之一" };
-            custom.Spacing = 0x20000 | 0x10000 | (int)Keys.F9;
-            custom.Title = "Ctrl + Shift + F9";
+            custom.Names = new[] { "Left third", "左三分之一", "左三分之一" };
+            custom.HotkeyCode = 0x20000 | 0x10000 | (int)Keys.F9;
+            custom.HotkeyText = "Ctrl + Shift + F9";
             custom.UseX = custom.UseWidth = true;
             custom.XAnchor = WindowSnapper.Anchor.Right;
             custom.XOffsetMode = WindowSnapper.OffsetMode.Percent;
             custom.XPercent = 33.33m;
-            custom.MaxWidth = 640;
+            custom.Width = 640;
             WindowSnapper maximize = new WindowSnapper();
             maximize.Action = WindowSnapper.SnapAction.Maximize;
-            maximize.Enabled = true;
+            maximize.BuiltIn = true;
             Call(form, "InsertRow", custom, 0);
             Call(form, "InsertRow", maximize, 1);
 
@@ -48,18 +48,18 @@ public class ListTests
             Assert.Equal(2, grid.Rows.Count);
             WindowSnapper imported = (WindowSnapper)grid.Rows[0].Tag;
             Assert.NotSame(custom, imported);
-            Assert.Equal(custom.ModeLabels, imported.ModeLabels);
+            Assert.Equal(custom.Names, imported.Names);
             Assert.Equal("左三分之一", grid.Rows[0].Cells[0].Value);
-            Assert.Equal(custom.Spacing, imported.Spacing);
-            Assert.Equal(custom.Title, imported.Title);
+            Assert.Equal(custom.HotkeyCode, imported.HotkeyCode);
+            Assert.Equal(custom.HotkeyText, imported.HotkeyText);
             Assert.True(imported.UseX && imported.UseWidth && !imported.UseY);
             Assert.Equal(WindowSnapper.Anchor.Right, imported.XAnchor);
             Assert.Equal(WindowSnapper.OffsetMode.Percent, imported.XOffsetMode);
             Assert.Equal(33.33m, imported.XPercent);
-            Assert.Equal(640, imported.MaxWidth);
+            Assert.Equal(640, imported.Width);
             WindowSnapper builtIn = (WindowSnapper)grid.Rows[1].Tag;
             Assert.Equal(WindowSnapper.SnapAction.Maximize, builtIn.Action);
-            Assert.True(builtIn.Enabled);
+            Assert.True(builtIn.BuiltIn);
         }
     }
 
@@ -71,7 +71,7 @@ public class ListTests
             form.Show();
             WindowSnapper custom = new WindowSnapper(), builtIn = new WindowSnapper();
             builtIn.Action = WindowSnapper.SnapAction.Maximize;
-            builtIn.Enabled = true;
+            builtIn.BuiltIn = true;
             Call(form, "InsertRow", custom, 0);
             Call(form, "InsertRow", builtIn, 1);
             // Built-in entries are hidden.

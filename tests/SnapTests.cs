@@ -44,8 +44,8 @@ public class SnapTests
         snapper.YAnchor = WindowSnapper.Anchor.Top;
         snapper.XOffset = x;
         snapper.YOffset = y;
-        snapper.MaxWidth = width;
-        snapper.MaxHeight = height;
+        snapper.Width = width;
+        snapper.Height = height;
         return snapper;
     }
 

@@ -16,11 +16,11 @@ public class WindowTests
         DataGridView grid = new DataGridView();
         grid.Columns.Add("name", "name");
         WindowSnapper left = new WindowSnapper(), maximize = new WindowSnapper(), right = new WindowSnapper();
-        left.ModeLabels[0] = "Left half";
-        maximize.ModeLabels[0] = "Maximize";
+        left.Names[0] = "Left half";
+        maximize.Names[0] = "Maximize";
         maximize.Action = WindowSnapper.SnapAction.Maximize;
-        maximize.Enabled = true;
-        right.ModeLabels[0] = "Right half";
+        maximize.BuiltIn = true;
+        right.Names[0] = "Right half";
         foreach (WindowSnapper snapper in new[] { left, maximize, right })
             grid.Rows[grid.Rows.Add()].Tag = snapper;
 
