@@ -14,12 +14,12 @@ public sealed class AppSettings
 		startWithWindows = 1;
 
 	public static int
-		startMinimized = 0;
+		alwaysOnTop = 0;
 	public static int
-		checkUpdates = 1;
+		showHotkeys = 1;
 
 	public static int
-		alwaysOnTop = 1;
+		showBuiltIn = 1;
 
 	public static int windowLeft = 0;
 	public static int windowTop = 0;
@@ -49,21 +49,21 @@ public sealed class AppSettings
 				key = Registry.CurrentUser.CreateSubKey(registryKeyPath);
 
 			startWithWindows = (int) key.GetValue(@"LogOnStart", 1);
-			startMinimized = (int) key.GetValue(@"StayOnTop", 0);
-			checkUpdates = (int) key.GetValue(@"SaveStats", 1);
+			alwaysOnTop = (int) key.GetValue(@"StayOnTop", 0);
+			showHotkeys = (int) key.GetValue(@"SaveStats", 1);
 
-			alwaysOnTop = (int) key.GetValue(@"ControlPanelScrobbler", 1);
+			showBuiltIn = (int) key.GetValue(@"ControlPanelScrobbler", 1);
 
-			MainForm.UiLanguage version_language;
+			MainForm.UiLanguage defaultLanguage;
 			CultureInfo CurrentCulture = CultureInfo.CurrentCulture;
 			if (CurrentCulture.Name == @"zh-CN")
-				version_language = MainForm.UiLanguage.SimplifiedChinese;
+				defaultLanguage = MainForm.UiLanguage.SimplifiedChinese;
 			else if (CurrentCulture.Name.StartsWith(@"zh"))
-				version_language = MainForm.UiLanguage.TraditionalChinese;
+				defaultLanguage = MainForm.UiLanguage.TraditionalChinese;
 			else
-				version_language = MainForm.UiLanguage.English;
+				defaultLanguage = MainForm.UiLanguage.English;
 
-			language = (int) key.GetValue(@"SetLanguage", version_language);
+			language = (int) key.GetValue(@"SetLanguage", defaultLanguage);
 
 			AppVersion = new Version((string) key.GetValue(@"AppVersion", Application.ProductVersion));
 
@@ -102,10 +102,10 @@ public sealed class AppSettings
 		}
 
 		key.SetValue(@"LogOnStart", startWithWindows, RegistryValueKind.DWord);
-		key.SetValue(@"StayOnTop", startMinimized, RegistryValueKind.DWord);
-		key.SetValue(@"SaveStats", checkUpdates, RegistryValueKind.DWord);
+		key.SetValue(@"StayOnTop", alwaysOnTop, RegistryValueKind.DWord);
+		key.SetValue(@"SaveStats", showHotkeys, RegistryValueKind.DWord);
 
-		key.SetValue(@"ControlPanelScrobbler", alwaysOnTop, RegistryValueKind.DWord);
+		key.SetValue(@"ControlPanelScrobbler", showBuiltIn, RegistryValueKind.DWord);
 
 		key.SetValue(@"SetLanguage", language, RegistryValueKind.DWord);
 

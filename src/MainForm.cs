@@ -1768,14 +1768,12 @@ public sealed class MainForm : Form {
 		else if (releaseChannel == LicenseForm.LicenseMode.LiveTest) websiteUrl = StringTable.GetString(422718579);
 		else websiteUrl = StringTable.GetString(422718705);
 
-        // AppSettings.checkUpdates holds the visibility of the hotkey column here, and
-        // AppSettings.alwaysOnTop holds the visibility of built-in entries.
-        if (AppSettings.checkUpdates == 1) {
+        if (AppSettings.showHotkeys == 1) {
             dataGridView.Columns[1].Visible = true;
             mShowHotkeys.Checked = true;
             cmShowHotkeys.Checked = true;
         }
-        if (AppSettings.alwaysOnTop == 1) {
+        if (AppSettings.showBuiltIn == 1) {
             mShowBuiltIn.Checked = true;
             cmShowBuiltIn.Checked = true;
         }
@@ -1855,9 +1853,8 @@ public sealed class MainForm : Form {
         updateReminder.AddUpdateRequestedHandler(new UpdateReminderForm.UpdateRequestedHandler(OnUpdateRequested));
         updateReminder.AddRemindLaterHandler(new UpdateReminderForm.RemindLaterHandler(ExitForUpdate));
 
-        // AppSettings.startMinimized holds the always-on-top choice here, and it is applied to all
-        // three windows together.
-        if (AppSettings.startMinimized == 1) {
+        // The always-on-top choice is applied to all three windows together.
+        if (AppSettings.alwaysOnTop == 1) {
             mAlwaysOnTop.Checked = true;
             TopMost = licenseForm.TopMost = updateReminder.TopMost = true;
         }
@@ -2473,19 +2470,19 @@ public sealed class MainForm : Form {
             dataGridView.Columns[1].Visible = mShowHotkeys.Checked;
         }
         if (mShowHotkeys.Checked) {
-            AppSettings.checkUpdates = 1;
+            AppSettings.showHotkeys = 1;
             return;
         }
-        AppSettings.checkUpdates = 0;
+        AppSettings.showHotkeys = 0;
     }
 
     private void mShowBuiltIn_Click(object sender, EventArgs e)
     {
         mShowBuiltIn.Checked = cmShowBuiltIn.Checked = !mShowBuiltIn.Checked;
         if (mShowBuiltIn.Checked) {
-            AppSettings.alwaysOnTop = 1;
+            AppSettings.showBuiltIn = 1;
         } else {
-            AppSettings.alwaysOnTop = 0;
+            AppSettings.showBuiltIn = 0;
         }
         ApplyBuiltInVisibility();
     }
@@ -2534,10 +2531,10 @@ public sealed class MainForm : Form {
         // this one.
         TopMost = licenseForm.TopMost = updateReminder.TopMost = mAlwaysOnTop.Checked;
         if (mAlwaysOnTop.Checked) {
-            AppSettings.startMinimized = 1;
+            AppSettings.alwaysOnTop = 1;
             return;
         }
-        AppSettings.startMinimized = 0;
+        AppSettings.alwaysOnTop = 0;
     }
 
     private void mStartWithWindows_Click(object sender, EventArgs e)
@@ -3833,12 +3830,12 @@ public sealed class MainForm : Form {
         // WS_EX_TOPMOST
         if ((info.dwExStyle & 8u) == 8u) {
             mAlwaysOnTop.Checked = true;
-            AppSettings.startMinimized = 1;
+            AppSettings.alwaysOnTop = 1;
             TopMost = true;
             return;
         }
         mAlwaysOnTop.Checked = false;
-        AppSettings.startMinimized = 0;
+        AppSettings.alwaysOnTop = 0;
         TopMost = false;
     }
 

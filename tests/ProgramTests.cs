@@ -37,20 +37,20 @@ public class ProgramTests
         AppSettings.windowTop = 37;
         AppSettings.dialogHeight = 433;
         AppSettings.language = 2;
-        AppSettings.checkUpdates = 0;
+        AppSettings.showHotkeys = 0;
         AppSettings.startWithWindows = 1;
         AppSettings.SaveSettings();
         // Start with Windows runs the program itself.
         Assert.Equal(Application.ExecutablePath, Registry.GetValue(@"HKEY_CURRENT_USER\SOFTWARE\Microsoft\Windows\CurrentVersion\Run", "WindowSnapper", null));
 
-        AppSettings.windowWidth = AppSettings.windowTop = AppSettings.dialogHeight = AppSettings.language = AppSettings.checkUpdates = -1;
+        AppSettings.windowWidth = AppSettings.windowTop = AppSettings.dialogHeight = AppSettings.language = AppSettings.showHotkeys = -1;
         AppSettings.LoadSettings();
 
         Assert.Equal(901, AppSettings.windowWidth);
         Assert.Equal(37, AppSettings.windowTop);
         Assert.Equal(433, AppSettings.dialogHeight);
         Assert.Equal(2, AppSettings.language);
-        Assert.Equal(0, AppSettings.checkUpdates);
+        Assert.Equal(0, AppSettings.showHotkeys);
     }
 
     [Fact]

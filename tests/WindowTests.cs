@@ -113,7 +113,7 @@ public class WindowTests
                 typeof(MainForm).GetMethod("mOptions_DropDownOpening", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, new object[] { null, EventArgs.Empty });
                 Assert.Equal(on, item.Checked);
                 Assert.Equal(on, main.TopMost);
-                Assert.Equal(on ? 1 : 0, AppSettings.startMinimized);
+                Assert.Equal(on ? 1 : 0, AppSettings.alwaysOnTop);
             }
         }
     }
