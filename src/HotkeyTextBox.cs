@@ -65,12 +65,12 @@ public sealed class HotkeyTextBox : TextBox
 		Text = value;
 	}
 
-	public void SetHotkey(string text, bool invokeCta)
+	public void SetHotkey(string text, bool notifyValidator)
 	{
 		MyCurrent = 0;
 		MyLast = 0;
 		MyLastText = Text = text;
-		if(invokeCta && this.OnCheckText != null)
+		if(notifyValidator && this.OnCheckText != null)
 			this.OnCheckText(MyCurrent, Text);
 	}
 
@@ -94,7 +94,7 @@ public sealed class HotkeyTextBox : TextBox
 		return false;
 	}
 
-	private bool IsLWinPressed = false;
+	private bool IsWinPressed = false;
 
 	private void HandleKeyDown(object sender, KeyEventArgs e)
 	{
@@ -103,11 +103,11 @@ public sealed class HotkeyTextBox : TextBox
 
 		if ((e.KeyCode == Keys.LWin) || (e.KeyCode == Keys.RWin))
 		{
-			IsLWinPressed = true;
+			IsWinPressed = true;
 			e.SuppressKeyPress = true;
 		}
 
-		if ((e.Modifiers.ToString() == @"None") && !IsLWinPressed)
+		if ((e.Modifiers.ToString() == @"None") && !IsWinPressed)
 		{
 			if(!e.Alt)
 				e.SuppressKeyPress = true;
@@ -124,7 +124,7 @@ public sealed class HotkeyTextBox : TextBox
 			if (e.Shift)
 				keyString += @"Shift + ";
 
-			if (IsLWinPressed)
+			if (IsWinPressed)
 				keyString += @"Win + ";
 
 			if (e.KeyCode == Keys.ControlKey || e.KeyCode == Keys.ShiftKey || e.KeyCode == Keys.Menu || e.KeyCode == Keys.LWin || e.KeyCode == Keys.RWin)
@@ -134,11 +134,11 @@ public sealed class HotkeyTextBox : TextBox
 			else
 			{
 				string
-					katakey;
+					keyName;
 
-				katakey = e.KeyCode.ToString();
-				if(( (katakey.Length == 2 && katakey[0] == 'D') || (katakey.Length > 3 && katakey.Substring(0, 3) == @"Oem") )
-					&& NativeMethods.yi(((uint) e.KeyCode), 0, _keyState, _result, 0) != -1)
+				keyName = e.KeyCode.ToString();
+				if(( (keyName.Length == 2 && keyName[0] == 'D') || (keyName.Length > 3 && keyName.Substring(0, 3) == @"Oem") )
+					&& NativeMethods.ToAscii(((uint) e.KeyCode), 0, _keyState, _result, 0) != -1)
 					keyString += char.ToUpper(_result[0]);
 				else
 					keyString += e.KeyCode.ToString();
@@ -149,10 +149,10 @@ public sealed class HotkeyTextBox : TextBox
 		MyCurrent = ((Convert.ToUInt16(e.Shift)
 			+ Convert.ToUInt16(e.Control) * 2
 			+ Convert.ToUInt16(e.Alt) * 4
-			+ Convert.ToUInt16(IsLWinPressed) * 8) << 16)
+			+ Convert.ToUInt16(IsWinPressed) * 8) << 16)
 			+ Convert.ToUInt16(e.KeyCode);
 
-		if(MyCurrent == 0x0d || MyCurrent == 0x1B)	// RET / ESC
+		if(MyCurrent == (int)Keys.Return || MyCurrent == (int)Keys.Escape)
 		{
 			if(OnHotKeyEnter != null)
 			{
@@ -164,14 +164,14 @@ public sealed class HotkeyTextBox : TextBox
 
 		SelectionStart = Text.Length;
 
-		if (e.Control || e.Shift || IsLWinPressed)
+		if (e.Control || e.Shift || IsWinPressed)
 			e.SuppressKeyPress = true;
 	}
 
 	private void HandleKeyUp(object sender, KeyEventArgs e)
 	{
 		if (e.KeyCode == Keys.LWin || e.KeyCode == Keys.RWin)
-			IsLWinPressed = false;
+			IsWinPressed = false;
 
 		if (HasValidText() == true)
 		{

@@ -134,9 +134,6 @@ public static class NativeMethods
 	[DllImport("user32.dll")]
 	public static extern bool UnregisterHotKey(IntPtr hWnd, int id);
 
-	/// <summary>
-	/// ToAscii.
-	/// </summary>
-	[DllImport("user32.dll", EntryPoint = "ToAscii")]
-	public static extern int yi(uint uVirtKey, uint uScanCode, byte[] lpKeyState, StringBuilder lpChar, uint uFlags);
+	[DllImport("user32.dll")]
+	public static extern int ToAscii(uint uVirtKey, uint uScanCode, byte[] lpKeyState, StringBuilder lpChar, uint uFlags);
 }
