@@ -469,55 +469,54 @@ public sealed partial class WindowSnapper
 								secondSnap = snapManager.FindVerticalSnap(snapAxis, new SnapCandidate(hWnd, SnapCandidate.SnapSide.Right, new Point(offsetRight, offsetLocY), new Point(offsetRight, offsetBottom), 0), true, true);
 								// 100000000 marks an edge with no usable snap; it loses every
 								// distance comparison below.
-								int resultX = 100000000, resultY = 100000000;
+								int firstPosition = 100000000, secondPosition = 100000000;
 
 
 								if (firstSnap != null)
 								{
-									resultX = firstSnap.GetPosition();
+									firstPosition = firstSnap.GetPosition();
 									if (firstSnap.GetSide() == SnapCandidate.SnapSide.Right)
 									{
 										// Snapping onto a neighbour's right edge moves one pixel
 										// past it so the windows touch without overlapping.
-										resultX++;
+										firstPosition++;
 									}
 
-									if (!SnapManager.IsRectOnScreen(new Rectangle(resultX + offsetWidth - 1, offsetLocY, 1, offsetHeight)))
+									if (!SnapManager.IsRectOnScreen(new Rectangle(firstPosition + offsetWidth - 1, offsetLocY, 1, offsetHeight)))
 									{
-										resultX = 100000000;
+										firstPosition = 100000000;
 									}
 								}
 
 								if (secondSnap != null)
 								{
-									// resultY here holds an X position: the left edge that puts
-									// the window's right edge on the snap line.
-									resultY = secondSnap.GetPosition() - offsetWidth;
+									// The left edge that puts the window's right edge on the snap line.
+									secondPosition = secondSnap.GetPosition() - offsetWidth;
 									if (secondSnap.GetSide() == SnapCandidate.SnapSide.Right)
 									{
-										resultY++;
+										secondPosition++;
 									}
 
-									if (!SnapManager.IsRectOnScreen(new Rectangle(resultY, offsetLocY, 1, offsetHeight)))
+									if (!SnapManager.IsRectOnScreen(new Rectangle(secondPosition, offsetLocY, 1, offsetHeight)))
 									{
-										resultY = 100000000;
+										secondPosition = 100000000;
 									}
 								}
 
-								if (resultX == 100000000 && resultY == 100000000)
+								if (firstPosition == 100000000 && secondPosition == 100000000)
 								{
 									return;
 								}
 
 								// Of the two candidates, the one closer to the current position
 								// wins; ties go to the right-edge candidate.
-								if (Math.Abs(offsetLocX - resultX) < Math.Abs(offsetLocX - resultY))
+								if (Math.Abs(offsetLocX - firstPosition) < Math.Abs(offsetLocX - secondPosition))
 								{
-									offsetLocX = resultX;
+									offsetLocX = firstPosition;
 								}
 								else
 								{
-									offsetLocX = resultY;
+									offsetLocX = secondPosition;
 								}
 								break;
 							}
@@ -527,47 +526,47 @@ public sealed partial class WindowSnapper
 							{
 								firstSnap = snapManager.FindHorizontalSnap(snapAxis, new SnapCandidate(hWnd, SnapCandidate.SnapSide.Top, new Point(offsetLocX, offsetLocY), new Point(offsetRight, offsetLocY), 0), true, true);
 								secondSnap = snapManager.FindHorizontalSnap(snapAxis, new SnapCandidate(hWnd, SnapCandidate.SnapSide.Bottom, new Point(offsetLocX, offsetBottom), new Point(offsetRight, offsetBottom), 0), true, true);
-								int resultX = 100000000, resultY = 100000000;
+								int firstPosition = 100000000, secondPosition = 100000000;
 								if (firstSnap != null)
 								{
-									resultX = firstSnap.GetPosition();
+									firstPosition = firstSnap.GetPosition();
 									if (firstSnap.GetSide() == SnapCandidate.SnapSide.Bottom)
 									{
-										resultX++;
+										firstPosition++;
 									}
 
-									if (!SnapManager.IsRectOnScreen(new Rectangle(offsetLocX, resultX + offsetHeight - 1, offsetWidth, 1)))
+									if (!SnapManager.IsRectOnScreen(new Rectangle(offsetLocX, firstPosition + offsetHeight - 1, offsetWidth, 1)))
 									{
-										resultX = 100000000;
+										firstPosition = 100000000;
 									}
 								}
 
 								if (secondSnap != null)
 								{
-									resultY = secondSnap.GetPosition() - offsetHeight;
+									secondPosition = secondSnap.GetPosition() - offsetHeight;
 									if (secondSnap.GetSide() == SnapCandidate.SnapSide.Bottom)
 									{
-										resultY++;
+										secondPosition++;
 									}
 
-									if (!SnapManager.IsRectOnScreen(new Rectangle(offsetLocX, resultY, offsetWidth, 1)))
+									if (!SnapManager.IsRectOnScreen(new Rectangle(offsetLocX, secondPosition, offsetWidth, 1)))
 									{
-										resultY = 100000000;
+										secondPosition = 100000000;
 									}
 								}
 
-								if (resultX == 100000000 && resultY == 100000000)
+								if (firstPosition == 100000000 && secondPosition == 100000000)
 								{
 									return;
 								}
 
-								if (Math.Abs(offsetLocY - resultX) < Math.Abs(offsetLocY - resultY))
+								if (Math.Abs(offsetLocY - firstPosition) < Math.Abs(offsetLocY - secondPosition))
 								{
-									offsetLocY = resultX;
+									offsetLocY = firstPosition;
 								}
 								else
 								{
-									offsetLocY = resultY;
+									offsetLocY = secondPosition;
 								}
 								break;
 							}
@@ -852,13 +851,13 @@ public sealed partial class WindowSnapper
 	/// <summary>
 	/// Validates if a menu action requires an addition or a removal.
 	/// </summary>
-	/// <param name="mAction">Menu action to check who has an enabled setting</param>
+	/// <param name="action">Menu action to check who has an enabled setting</param>
 	/// <returns>Enabled or disabled</returns>
-	public static bool IsSnapAction(WindowSnapper.SnapAction mAction)
+	public static bool IsSnapAction(WindowSnapper.SnapAction action)
 	{
 		// This relies on the enum order: every value from Maximize to SnapFill counts as a snap
 		// action.
-		if (mAction >= SnapAction.Maximize && mAction <= SnapAction.SnapFill)
+		if (action >= SnapAction.Maximize && action <= SnapAction.SnapFill)
 		{
 			return true;
 		}
@@ -867,23 +866,23 @@ public sealed partial class WindowSnapper
 
 	private void ShowTip(String text, Screen scn, int offsetLocX, int offsetLocY, int offsetWidth, int showCmd, int duration)
 	{
-		int ndpX, ndpY;
+		int tipX, tipY;
 		if (showCmd == 1)
 		{
 			// The tip is centred on the window near its top edge, 60 pixels left of centre, in
 			// coordinates of OwnerControl.
-			ndpX = offsetLocX + offsetWidth / 2 - 60 - OwnerControl.Left;
-			ndpY = offsetLocY + 4 - OwnerControl.Top;
+			tipX = offsetLocX + offsetWidth / 2 - 60 - OwnerControl.Left;
+			tipY = offsetLocY + 4 - OwnerControl.Top;
 		}
 		else
 		{
 			// For maximized or minimized windows the tip goes to the top centre of the work area
 			// instead.
-			ndpX = scn.WorkingArea.Left + scn.WorkingArea.Width / 2 - 60 - OwnerControl.Left;
-			ndpY = scn.WorkingArea.Top - OwnerControl.Top;
+			tipX = scn.WorkingArea.Left + scn.WorkingArea.Width / 2 - 60 - OwnerControl.Left;
+			tipY = scn.WorkingArea.Top - OwnerControl.Top;
 		}
 
-		toolTip.Show(text, OwnerControl, ndpX, ndpY, duration);
+		toolTip.Show(text, OwnerControl, tipX, tipY, duration);
 	}
 
 	/// <summary>
@@ -909,14 +908,14 @@ public sealed partial class WindowSnapper
 			}
 
 			reg = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(keyHolder + StringTable.GetString(422707279));
-			String appSettings = (String)reg.GetValue(null);
+			String command = (String)reg.GetValue(null);
 			reg.Close();
 			// The command is cut after its last quote, dropping any arguments; a string with no
 			// quote becomes empty.
-			appSettings = appSettings.Replace(StringTable.GetString(422707301), String.Empty);
-			int appIndex = appSettings.LastIndexOf('"');
-			appSettings = appSettings.Substring(0, appIndex + 1);
-			Process.Start(appSettings);
+			command = command.Replace(StringTable.GetString(422707301), String.Empty);
+			int quoteIndex = command.LastIndexOf('"');
+			command = command.Substring(0, quoteIndex + 1);
+			Process.Start(command);
 		}
 		catch (Exception)
 		{
