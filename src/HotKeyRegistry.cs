@@ -74,11 +74,11 @@ public sealed class HotKeyRegistry
 	{
 		try
 		{
-			uint tmpMod, key;
-			SplitHotKey(id, out tmpMod, out key);
+			uint modifiers, key;
+			SplitHotKey(id, out modifiers, out key);
 			// The id is both the hotkey id and the packed key code, so each key combination can be
 			// registered only once.
-			if (!NativeMethods.RegisterHotKey(windowHandle, id, tmpMod, key))
+			if (!NativeMethods.RegisterHotKey(windowHandle, id, modifiers, key))
 				return false;
 			// A duplicate id makes Add throw, which is reported as false while the system hotkey
 			// stays registered.
@@ -118,23 +118,23 @@ public sealed class HotKeyRegistry
 	//====================================
 	// Get modifier and key from lparam
 	//====================================
-	private void SplitHotKey(Int32 flags, out uint tmpMod, out uint key)
+	private void SplitHotKey(Int32 flags, out uint modifiers, out uint key)
 	{
-		tmpMod = 0;
+		modifiers = 0;
 
 		// The modifier bits sit above the 16-bit key code as HotkeyTextBox packs them: 0x10000
 		// Shift, 0x20000 Control, 0x40000 Alt, 0x80000 Win.
 		if ((flags & 0x10000) == 0x10000) // Shift
-			tmpMod = tmpMod | (uint)NativeMethods.ModShift;
+			modifiers = modifiers | (uint)NativeMethods.ModShift;
 
 		if ((flags & 0x20000) == 0x20000) // Control
-			tmpMod = tmpMod | (uint)NativeMethods.ModControl;
+			modifiers = modifiers | (uint)NativeMethods.ModControl;
 
 		if ((flags & 0x40000) == 0x40000) // Alt
-			tmpMod = tmpMod | (uint)NativeMethods.ModAlt;
+			modifiers = modifiers | (uint)NativeMethods.ModAlt;
 
 		if ((flags & 0x80000) == 0x80000) // Win
-			tmpMod = tmpMod | (uint)NativeMethods.ModWin;
+			modifiers = modifiers | (uint)NativeMethods.ModWin;
 
 		key = (uint)(flags & 0xFFFF);
 	}

@@ -3853,18 +3853,18 @@ public sealed class MainForm : Form {
     /// effect for a window of another process. Nothing happens if the window is already in front or
     /// attaching fails.
     /// </summary>
-    public static void ActivateWindow(IntPtr wnd, bool fAlt) {
-        IntPtr wdForeground = NativeMethods.GetForegroundWindow();
-        if (wdForeground == wnd) return;
-        uint idWd = NativeMethods.GetWindowThreadProcessId(wdForeground, IntPtr.Zero);
-        uint idWndNew = NativeMethods.GetWindowThreadProcessId(wnd, IntPtr.Zero);
-        if (NativeMethods.AttachThreadInput(idWndNew, idWd, true)) {
+    public static void ActivateWindow(IntPtr wnd, bool restore) {
+        IntPtr foreground = NativeMethods.GetForegroundWindow();
+        if (foreground == wnd) return;
+        uint foregroundThread = NativeMethods.GetWindowThreadProcessId(foreground, IntPtr.Zero);
+        uint windowThread = NativeMethods.GetWindowThreadProcessId(wnd, IntPtr.Zero);
+        if (NativeMethods.AttachThreadInput(windowThread, foregroundThread, true)) {
             NativeMethods.SetForegroundWindow(wnd);
-            if (fAlt) {
+            if (restore) {
                 // 9 = SW_RESTORE
                 NativeMethods.ShowWindow(wnd, 9); NativeMethods.BringWindowToTop(wnd);
             }
-            NativeMethods.AttachThreadInput(idWndNew, idWd, false);
+            NativeMethods.AttachThreadInput(windowThread, foregroundThread, false);
         }
 	}
 
