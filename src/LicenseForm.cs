@@ -68,7 +68,7 @@ public sealed partial class LicenseForm : Form
         // HTTPS request in the process. Each new form adds one more subscription.
         ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(AcceptAnyCertificate);
 
-        langManager = new TextLocalizer("LastValidationTimestamp");
+        langManager = new TextLocalizer("LicenseValidator");
 
         _Validator = new System.Timers.Timer();
         _Validator.Elapsed += new ElapsedEventHandler(DoValidation);
