@@ -19,24 +19,24 @@ public sealed class HotkeyTextBox : TextBox
 	private event KeyChangeValidator OnCheckText = null;
 	private event EnterPressedHandler OnHotKeyEnter = null;
 
-	public void AddValidator(KeyChangeValidator _CheckText)
+	public void AddValidator(KeyChangeValidator validator)
 	{
-		OnCheckText += _CheckText;
+		OnCheckText += validator;
 	}
 
-	public void RemoveValidator(KeyChangeValidator _CheckText)
+	public void RemoveValidator(KeyChangeValidator validator)
 	{
-		OnCheckText -= _CheckText;
+		OnCheckText -= validator;
 	}
 
-	public void AddEnterHandler(EnterPressedHandler _HotKeyEnter)
+	public void AddEnterHandler(EnterPressedHandler handler)
 	{
-		OnHotKeyEnter += _HotKeyEnter;
+		OnHotKeyEnter += handler;
 	}
 
-	public void RemoveEnterHandler(EnterPressedHandler _HotKeyEnter)
+	public void RemoveEnterHandler(EnterPressedHandler handler)
 	{
-		OnHotKeyEnter -= _HotKeyEnter;
+		OnHotKeyEnter -= handler;
 	}
 
 	private int MyCurrent;

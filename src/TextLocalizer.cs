@@ -7,11 +7,11 @@ public sealed class TextLocalizer
 	private string ResourceSuffix;
 
 	private int MyIndex;
-	private string[] prefix = new string[] { @"En_US", @"Zh_CN", @"Zh_HK" };
+	private string[] languageNames = new string[] { @"En_US", @"Zh_CN", @"Zh_HK" };
 
-	public TextLocalizer(string Resource_Name)
+	public TextLocalizer(string resourceName)
 	{
-		MyResourceManager = new ResourceManager(Resource_Name, System.Reflection.Assembly.GetExecutingAssembly());
+		MyResourceManager = new ResourceManager(resourceName, System.Reflection.Assembly.GetExecutingAssembly());
 		SetLanguage(0);
 	}
 
@@ -37,7 +37,7 @@ public sealed class TextLocalizer
 	public void TranslateToolStripItems(ToolStripItemCollection myControls)
 	{
 		string ConvertText;
-		ToolStripMenuItem _item;
+		ToolStripMenuItem menuItem;
 
 		foreach(ToolStripItem ControlItem in myControls)
 		{
@@ -48,9 +48,9 @@ public sealed class TextLocalizer
 				if(ConvertText != null)
 					ControlItem.Text = ConvertText;
 
-				_item = ControlItem as ToolStripMenuItem;
-				if(_item != null && _item.DropDownItems.Count > 0)
-					TranslateToolStripItems(_item.DropDownItems);
+				menuItem = ControlItem as ToolStripMenuItem;
+				if(menuItem != null && menuItem.DropDownItems.Count > 0)
+					TranslateToolStripItems(menuItem.DropDownItems);
 			}
 		}
 	}
@@ -84,6 +84,6 @@ public sealed class TextLocalizer
 
 	public string GetLanguageName()
 	{
-		return prefix[MyIndex];
+		return languageNames[MyIndex];
 	}
 }
